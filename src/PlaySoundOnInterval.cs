@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class PlaySoundOnInterval : MonoBehaviour {
+	
+	public AudioClip clipToPlay;
+	public float timeBetweenPlays;
+	private float timeBetweenCache;
+	
+	void Awake () {
+		timeBetweenCache = timeBetweenPlays;
+	}
+	
+	/// <summary>
+	/// Unity does not call this, so the timer is not reset on enable.
+	/// </summary>
+	void Enable() {
+		timeBetweenPlays = timeBetweenCache;
+	}
+	
+	void Update () {
+		timeBetweenPlays -= Time.deltaTime;
+		
+		// The countdown is reset before playing, so one clip plays per interval.
+		if(timeBetweenPlays < 0) {
+			timeBetweenPlays = timeBetweenCache;
+			NGUITools.PlaySound(clipToPlay);
+		}
+	}
+}

@@ -1,0 +1,48 @@
+using UnityEngine;
+
+public class ScaleTextToLineWidth : MonoBehaviour {
+
+    public float maxScale;
+    public float maxScaleChars;
+    public float minScale;
+
+    public float minScaleChars;
+
+    void Start () {
+        myLabel = GetComponent<UILabel> ();
+        oldText = myLabel.text;
+    }
+
+    UILabel myLabel;
+    string oldText;
+
+    // Update is called once per frame
+    void Update () {
+        if (myLabel.text != oldText) {
+            ResizeText ();
+            oldText = myLabel.text;
+        }
+    }
+
+    /// <summary>
+    /// Scale is interpolated between minScale and maxScale from the text length, then clamped.
+    /// </summary>
+    void ResizeText () {
+        Vector3 newScale = transform.localScale;
+        float scaleToSet = minScale;
+        // Lerp clamps its t to 0..1, so the later clamps only guard reversed min/max settings; a
+        // length equal to maxScaleChars divides by zero.
+        scaleToSet = Mathf.Lerp (minScale, maxScale, ((myLabel.text.Length - minScaleChars) / (maxScaleChars - myLabel.text.Length)));
+        if (scaleToSet > maxScale) {
+            scaleToSet = maxScale;
+        }
+        if (scaleToSet < minScale) {
+            scaleToSet = minScale;
+        }
+        // Only x and y change; z is kept.
+        newScale.x = newScale.y = scaleToSet;
+        transform.localScale = newScale;
+    }
+
+
+}

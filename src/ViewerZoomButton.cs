@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class ViewerZoomButton : MonoBehaviour
+{
+	private UISprite mSprite;
+	private UILabel mLabel;
+	
+	// Use this for initialization
+	void Start ()
+	{
+		mSprite = GetComponentInChildren<UISprite>();
+		mLabel = GetComponentInChildren<UILabel>();
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+		bool visible;
+		
+		// Collider state doubles as the visibility flag, so label, sprite and collider switch only
+		// when fullscreen changes.
+		if ( collider.enabled )
+		{
+			if (MainController.instance.isFullscreen)
+			{
+				visible = mLabel.enabled = mSprite.enabled = collider.enabled = false;
+			}
+		}
+		else
+		{
+			if (!MainController.instance.isFullscreen)
+			{
+				visible = mLabel.enabled = mSprite.enabled = collider.enabled = true;
+			}
+		}
+	}
+}
