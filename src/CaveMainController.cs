@@ -392,9 +392,9 @@ public class CaveMainController : MonoBehaviour
 			viewerTitleBGSets[i].SetActive(false);	
 		}
 		
-		// Icon order is Religion 0, Modern 1, Natural 2, any other symbol 3; both icon arrays need
+		// Icon order is Ancient 0, Modern 1, Natural 2, any other symbol 3; both icon arrays need
 		// at least four entries.
-		int iconIndex = nodeData.mSymbol == NodeData.Symbol.Religion? 0 : nodeData.mSymbol == NodeData.Symbol.Modern ? 1 : nodeData.mSymbol == NodeData.Symbol.Natural ? 2 : 3;
+		int iconIndex = nodeData.mSymbol == NodeData.Symbol.Ancient? 0 : nodeData.mSymbol == NodeData.Symbol.Modern ? 1 : nodeData.mSymbol == NodeData.Symbol.Natural ? 2 : 3;
 		ViewedObjectIcons[iconIndex].SetActive(true);
 		viewerTitleBGSets[iconIndex].SetActive(true);
 		GameObject loadedObject;

@@ -24,7 +24,7 @@ public class RocketController : MonoBehaviour {
 		// The collider's enabled state tracks whether the rocket is available: tracker mode and
 		// unlocked. Losing either cancels the launch and hides everything.
 		if (collider.enabled) {
-			if (MainController.instance.MapMode != MapModeE.Tracker || !rocketUnlock.isUnlocked) {
+			if (MainController.instance.MapMode != MainController.MapModeVersions.Explore || !rocketUnlock.isUnlocked) {
 				collider.enabled = false;
 				// Stopping by name works only because the coroutine was started by string.
 				StopCoroutine("StartSimulation");
@@ -34,7 +34,7 @@ public class RocketController : MonoBehaviour {
 				audio.Stop();			
 			}
 		} else {
-			if (MainController.instance.MapMode == MapModeE.Tracker && rocketUnlock.isUnlocked) {
+			if (MainController.instance.MapMode == MainController.MapModeVersions.Explore && rocketUnlock.isUnlocked) {
 				collider.enabled = true;
 				theButton.SetActive(true);
 			}

@@ -9,10 +9,10 @@ public class SSTDisableCollider : MonoBehaviour {
 	void Update () {
 		// The collider is active only in tracker mode.
 		if (collider.enabled) {
-			if (MainController.instance.MapMode != MapModeE.Tracker) {
+			if (MainController.instance.MapMode != MainController.MapModeVersions.Explore) {
 				collider.enabled = false;
 			}
-		} else if (MainController.instance.MapMode == MapModeE.Tracker) {
+		} else if (MainController.instance.MapMode == MainController.MapModeVersions.Explore) {
 			collider.enabled = true;
 		}
 	}
