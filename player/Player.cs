@@ -28,7 +28,6 @@ public class Player
 		Application.persistentDataPath = dataPath;
 		Application.platform = android ? RuntimePlatform.Android : RuntimePlatform.LinuxPlayer;
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		Application.logMessageReceived -= Log;
 		Application.logMessageReceived += Log;
 		Runtime.output = line => print(Stamp() + line);
 		Runtime.inputUpdate += FingerGestures.Step;

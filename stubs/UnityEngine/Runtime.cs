@@ -61,6 +61,8 @@ namespace UnityEngine
 		/// <summary>Forgets every object, scene and pending call, for a fresh start.</summary>
 		public static void Reset()
 		{
+			foreach (GameObject go in objects.ToArray())
+				if (go.transform.parent == null && !go.destroyed) DestroyNow(go);
 			objects.Clear();
 			routines.Clear();
 			invokes.Clear();
@@ -75,6 +77,7 @@ namespace UnityEngine
 			Input.Reset();
 			Resources.Clear();
 			PlayerPrefs.Reload();
+			Application.ClearLogHandlers();
 			Application.loadedLevelName = string.Empty;
 			Application.loadedLevel = -1;
 		}
@@ -231,7 +234,8 @@ namespace UnityEngine
 			foreach (Action answer in nextFrame.ToArray())
 			{
 				nextFrame.Remove(answer);
-				answer();
+				try { answer(); }
+				catch (Exception e) { Debug.LogException(e); }
 			}
 			if (inputUpdate != null) inputUpdate();
 			foreach (MonoBehaviour mb in Running().ToArray())

@@ -45,6 +45,8 @@ namespace UnityEngine
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		public static event LogCallback logMessageReceived;
 
+		internal static void ClearLogHandlers() { logMessageReceived = null; }
+
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "game-player-data");

@@ -1,0 +1,8 @@
+// Scene GameLevelSelect: until it holds what its scripts use, a camera so that it loads.
+using UnityEngine;
+using static Build;
+
+public static partial class Scenes
+{
+	static void GameLevelSelect() { Camera("Camera", null); }
+}
