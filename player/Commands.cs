@@ -35,7 +35,7 @@ public static class Commands
 			case "screen": Screen.width = (int)Number(w, 1); Screen.height = (int)Number(w, 2); p.Frames(1); break;
 			case "show": p.Show(w.Length > 1 ? p.Find(w[1]) : null); break;
 			case "prefs": foreach (var kv in PlayerPrefs.Entries.OrderBy(kv => kv.Key)) p.Print(kv.Key + " = " + kv.Value); break;
-			case "load": Application.LoadLevel(Arg(w, 1)); p.Frames(1); break;
+			case "load": Application.LoadLevel(Arg(w, 1)); p.Frames(2); break;
 			default: throw new CommandError("Unknown command " + w[0] + ". " + Help);
 		}
 		return true;

@@ -60,9 +60,9 @@ public class Player
 	{
 		for (int i = 0; i < count; i++)
 		{
-			string scene = Application.loadedLevelName;
+			int loaded = Runtime.scenesLoaded;
 			Runtime.Frame(FrameTime);
-			if (Application.loadedLevelName != scene)
+			if (Runtime.scenesLoaded != loaded)
 			{
 				print(Stamp() + "== Scene " + Application.loadedLevelName + " ==");
 				Remember();

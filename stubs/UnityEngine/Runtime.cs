@@ -40,6 +40,10 @@ namespace UnityEngine
 		static readonly List<Action> nextFrame = new List<Action>();
 		static bool building, buildingPrefab, endPhase;
 		static int pendingScene = -1;
+		static int sceneCount;
+
+		/// <summary>How many scenes have loaded since the start: the player tells a reload by it.</summary>
+		public static int scenesLoaded { get { return sceneCount; } }
 
 		/// <summary>How long an asynchronous scene load takes, in simulated seconds.</summary>
 		public static float sceneLoadSeconds = 0.5f;
@@ -146,6 +150,8 @@ namespace UnityEngine
 			Time.levelLoaded = Time.time;
 			foreach (GameObject go in objects.Skip(first).ToArray())
 				if (go.activeInHierarchy) WakeObject(go);
+			RunDestroys();
+			sceneCount++;
 		}
 
 		static void WakeObject(GameObject go)
