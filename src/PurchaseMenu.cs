@@ -24,7 +24,7 @@ public class PurchaseMenu : MonoBehaviour {
 	/// </summary>
 	void ButtonBuy() {
 		IAPHandler.OnPurchaseFinished += HandleIAPHandlerOnPurchaseFinished;
-		IAPHandler.MakePurchase("com.example.wonderschart.fullmodeunlock");
+		IAPHandler.MakePurchase(IAPHandler.FULL_MODE_UNLOCK);
 	}
 	
 	/// <summary>
@@ -46,7 +46,7 @@ public class PurchaseMenu : MonoBehaviour {
 	/// </summary>
 	void ButtonRestore() {
 		IAPHandler.OnRestoreFinished += HandleIAPHandlerOnRestoreFinished;
-		IAPHandler.RestorePurchase("com.example.wonderschart.fullmodeunlock");
+		IAPHandler.RestorePurchase(IAPHandler.FULL_MODE_UNLOCK);
 	}
 
 	void HandleIAPHandlerOnRestoreFinished (bool wasSuccessful, string productID)

@@ -47,10 +47,11 @@ public static class GoogleIAB
 		});
 	}
 
-	/// <summary>For tests only: marks a product as bought, so the inventory lists it.</summary>
-	public static void SetOwnedInTest(string sku)
+	/// <summary>For tests only: marks a product as bought, so the inventory lists it, or unmarks it.</summary>
+	public static void SetOwnedInTest(string sku, bool isOwned)
 	{
-		owned.Add(sku);
+		if (isOwned) owned.Add(sku);
+		else owned.Remove(sku);
 	}
 }
 

@@ -62,6 +62,8 @@ public static partial class Scenes
 		controller.progressBar = bar;
 		controller.progressBarFadeAssets = new[] { bar.gameObject };
 		Hidden(bar.gameObject);
+		Store(root);
+		PurchaseMenu(root, menu);
 	}
 
 	/// <summary>A hidden loading screen whose title and picture fade in.</summary>

@@ -68,6 +68,26 @@ namespace UnityEngine
 				}
 		}
 
+		/// <summary>What the engine's serializer gives a script added in the editor: empty strings, arrays and lists, and its serializable classes made.</summary>
+		internal static void FillDefaults(object target)
+		{
+			if (target.GetType().Assembly == typeof(Cloner).Assembly) return;
+			for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(Flags))
+				{
+					if (f.IsNotSerialized || f.IsInitOnly || f.GetValue(target) != null || !Serializable(f.FieldType)) continue;
+					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					if (f.FieldType == typeof(string)) f.SetValue(target, string.Empty);
+					else if (f.FieldType.IsArray) f.SetValue(target, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else if (!typeof(Object).IsAssignableFrom(f.FieldType) && !f.FieldType.IsValueType)
+					{
+						object made = Activator.CreateInstance(f.FieldType, true);
+						FillDefaults(made);
+						f.SetValue(target, made);
+					}
+				}
+		}
+
 		static bool Serializable(Type type)
 		{
 			if (type.IsPrimitive || type.IsEnum || type == typeof(string)) return true;

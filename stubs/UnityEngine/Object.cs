@@ -164,6 +164,7 @@ namespace UnityEngine
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
 				if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			Component c = (Component)Activator.CreateInstance(type, true);
+			Cloner.FillDefaults(c);
 			Attach(c);
 			Runtime.ComponentAdded(c);
 			return c;

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -18,8 +19,17 @@ public class Harness
 	{
 		Player = new Player(Lines.Add);
 		Player.Setup(DataPath, android);
+		FreshStart();
 		if (beforeStart != null) beforeStart();
 		if (scene != "") Player.Start(scene);
+	}
+
+	/// <summary>The game's static state as a fresh start of the app has it: nothing unlocked, no demo sheet.</summary>
+	static void FreshStart()
+	{
+		typeof(IAPHandler).GetField("_isFullModeUnlocked", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		IAPHandler._AllUnlocked = false;
+		MainController.isTrackingDemo = false;
 	}
 
 	public Harness Run(params string[] commands)
