@@ -585,9 +585,9 @@ public class LevelSelectScene : MonoBehaviour {
 
         if (_pageType == JournalState.FirstPage)
         {
-            // Random.Range with int arguments excludes the upper bound, so the last pageFlip clip
-            // is never chosen.
-            NGUITools.PlaySound(pageFlip[Random.Range(0, pageFlip.Length - 1)]);
+            // Random.Range with int arguments excludes the upper bound, so any pageFlip clip can
+            // be chosen.
+            NGUITools.PlaySound(pageFlip[Random.Range(0, pageFlip.Length)]);
             yield return sceneJournal.StartCoroutine(sceneJournal.FlipToPage(1));
         }
         else if (_pageType == JournalState.TableOfContents)
@@ -612,7 +612,7 @@ public class LevelSelectScene : MonoBehaviour {
                 sceneJournal.keysensi = 25f;
             }
             currentMissionPage = _pageNum;
-            NGUITools.PlaySound(pageFlip[Random.Range(0, pageFlip.Length - 1)]);
+            NGUITools.PlaySound(pageFlip[Random.Range(0, pageFlip.Length)]);
             // Mission pages start at journal page 3, so mission 0 is page 3 and mission 6 is page
             // 9.
             yield return sceneJournal.StartCoroutine(sceneJournal.FlipToPage(_pageNum + 3));
@@ -639,7 +639,7 @@ public class LevelSelectScene : MonoBehaviour {
         }
         else if (_pageType == JournalState.CluesPage)
         {
-            NGUITools.PlaySound(pageFlip[Random.Range(0, pageFlip.Length - 1)]);
+            NGUITools.PlaySound(pageFlip[Random.Range(0, pageFlip.Length)]);
             sceneJournal.keysensi = 25f;
             // Clue pages start at journal page 13, so mission 5 maps to page 18, the only one with
             // the white-noise button.
@@ -653,7 +653,7 @@ public class LevelSelectScene : MonoBehaviour {
         }
         else if (_pageType == JournalState.ARDigitalPage)
         {
-            NGUITools.PlaySound(pageFlip[Random.Range(0, pageFlip.Length - 1)]);
+            NGUITools.PlaySound(pageFlip[Random.Range(0, pageFlip.Length)]);
             sceneJournal.keysensi = 25f;
             yield return sceneJournal.StartCoroutine(sceneJournal.FlipToPage(23));
             sceneJournal.keysensi = 5f;
@@ -667,7 +667,7 @@ public class LevelSelectScene : MonoBehaviour {
         }
         else if (_pageType == JournalState.InstructionPage)
         {
-            NGUITools.PlaySound(pageFlip[Random.Range(0, pageFlip.Length - 1)]);
+            NGUITools.PlaySound(pageFlip[Random.Range(0, pageFlip.Length)]);
             sceneJournal.keysensi = 25f;
             // Page 24 holds the AR instructions and page 25 the on-screen instructions.
             yield return sceneJournal.StartCoroutine(sceneJournal.FlipToPage(24 + _pageNum));

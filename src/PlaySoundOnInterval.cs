@@ -11,9 +11,9 @@ public class PlaySoundOnInterval : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Unity does not call this, so the timer is not reset on enable.
+	/// The timer starts over each time the object is enabled.
 	/// </summary>
-	void Enable() {
+	void OnEnable() {
 		timeBetweenPlays = timeBetweenCache;
 	}
 	

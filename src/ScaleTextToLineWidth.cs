@@ -30,9 +30,8 @@ public class ScaleTextToLineWidth : MonoBehaviour {
     void ResizeText () {
         Vector3 newScale = transform.localScale;
         float scaleToSet = minScale;
-        // Lerp clamps its t to 0..1, so the later clamps only guard reversed min/max settings; a
-        // length equal to maxScaleChars divides by zero.
-        scaleToSet = Mathf.Lerp (minScale, maxScale, ((myLabel.text.Length - minScaleChars) / (maxScaleChars - myLabel.text.Length)));
+        // Lerp clamps its t to 0..1, so the later clamps only guard reversed min/max settings.
+        scaleToSet = Mathf.Lerp (minScale, maxScale, ((myLabel.text.Length - minScaleChars) / (maxScaleChars - minScaleChars)));
         if (scaleToSet > maxScale) {
             scaleToSet = maxScale;
         }
