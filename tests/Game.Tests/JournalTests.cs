@@ -9,8 +9,11 @@ public class JournalTests
 	/// <summary>The journal scene with the full mode bought or not; before runs ahead of its start.</summary>
 	static Harness Scene(bool fullMode = false, Action before = null)
 	{
-		typeof(IAPHandler).GetField("_isFullModeUnlocked", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, fullMode);
-		return new Harness("GameLevelSelect", false, before);
+		return new Harness("GameLevelSelect", false, () =>
+		{
+			typeof(IAPHandler).GetField("_isFullModeUnlocked", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, fullMode);
+			if (before != null) before();
+		});
 	}
 
 	/// <summary>Lights on, journal open on its first page, camera at the journal.</summary>
