@@ -116,13 +116,13 @@ public static class Commands
 		Drag(p, centre - way * 100f, centre + way * 100f, 0.2f);
 	}
 
-	/// <summary>Two fingers about a point, spreading (or closing) by delta pixels over half a second.</summary>
+	/// <summary>Two fingers about a point, spreading (or closing, ending 100 pixels apart) by delta pixels over half a second.</summary>
 	static void Pinch(Player p, float delta, Vector2 at)
 	{
 		const int steps = 15;
 		for (int i = 0; i <= steps + 1; i++)
 		{
-			float half = 50f + delta * 0.5f * Mathf.Min(i, steps) / steps;
+			float half = 50f + Mathf.Max(0f, -delta) * 0.5f + delta * 0.5f * Mathf.Min(i, steps) / steps;
 			TouchPhase phase = i == 0 ? TouchPhase.Began : i > steps ? TouchPhase.Ended : TouchPhase.Moved;
 			Input.SetTouches(
 				new UnityEngine.Touch { fingerId = 0, position = at - new Vector2(half, 0), phase = phase },

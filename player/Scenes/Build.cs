@@ -107,6 +107,7 @@ public static class Build
 	public static AudioSource Audio(GameObject go, AudioClip clip = null)
 	{
 		AudioSource source = Add<AudioSource>(go);
+		source.playOnAwake = false;
 		source.clip = clip;
 		return source;
 	}

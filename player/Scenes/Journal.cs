@@ -7,8 +7,11 @@ using static Build;
 
 public static partial class Scenes
 {
-	/// <summary>Missions 0..6: lastMissionPage is 6, with a page, photo, text and loading screen each.</summary>
-	const int JournalMissions = 7;
+	/// <summary>
+	/// Missions 0..9, as the journal's pages 3..12 and clue pages 13..22 give: lastMissionPage is 9,
+	/// with a page, photo, text and loading screen each.
+	/// </summary>
+	const int JournalMissions = 10;
 
 	static void GameLevelSelect()
 	{
@@ -53,6 +56,7 @@ public static partial class Scenes
 		speaker.bgMusic = Audio(speakerObj, new AudioClip("JournalMusic", 60f));
 		speaker.bgMusic.volume = 0.25f;
 		speaker.bgMusic.loop = true;
+		speaker.bgMusic.playOnAwake = true;
 	}
 
 	/// <summary>The journal, and beside it (so that the cover shows while the journal is dark) its page buttons.</summary>

@@ -252,13 +252,17 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Plays nothing aloud: says what it plays, and counts as playing for the clip's length.</summary>
+	/// <summary>
+	/// Plays nothing aloud: says what it plays, and counts as playing for the clip's length. With
+	/// playOnAwake it plays when its object becomes active.
+	/// </summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
+		public bool playOnAwake = true;
 		[NonSerialized] float playedAt = -1f;
 
 		public bool isPlaying

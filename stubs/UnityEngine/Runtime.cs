@@ -157,7 +157,11 @@ namespace UnityEngine
 		static void WakeObject(GameObject go)
 		{
 			foreach (Component c in go.components.ToArray())
+			{
 				if (c is MonoBehaviour) Wake((MonoBehaviour)c);
+				AudioSource a = c as AudioSource;
+				if (a != null && a.playOnAwake && a.enabled && a.clip != null && !a.isPlaying) a.Play();
+			}
 		}
 
 		static void Wake(MonoBehaviour mb)
@@ -243,7 +247,11 @@ namespace UnityEngine
 				try { answer(); }
 				catch (Exception e) { Debug.LogException(e); }
 			}
-			if (inputUpdate != null) inputUpdate();
+			if (inputUpdate != null)
+			{
+				try { inputUpdate(); }
+				catch (Exception e) { Debug.LogException(e); }
+			}
 			foreach (MonoBehaviour mb in Running().ToArray())
 				if (!mb.started && StillRunning(mb))
 				{

@@ -57,11 +57,11 @@ public class JournalTests
 
 		h.Run("swipe left", "wait 1");
 		Assert.Equal(3f, Page(h));
-		for (int i = 0; i < 7; i++) h.Run("click NextButton", "wait 0.5");
-		Assert.Equal(9f, Page(h));
+		for (int i = 0; i < 10; i++) h.Run("click NextButton", "wait 0.5");
+		Assert.Equal(12f, Page(h));
 
 		h.Run("swipe right", "wait 0.5");
-		Assert.Equal(8f, Page(h));
+		Assert.Equal(11f, Page(h));
 		h.Run("click TableOfContentsButton", "wait 2");
 		Assert.Equal(2f, Page(h));
 		Assert.False(h.Shown("TableOfContentsButton"));
