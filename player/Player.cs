@@ -55,14 +55,13 @@ public class Player
 		print(Stamp() + kind + ": " + condition + (where.Length > 0 ? "  [" + where.Trim() + "]" : string.Empty));
 	}
 
-	/// <summary>Runs frames; a scene that loads on the way is announced.</summary>
+	/// <summary>Runs frames; a scene that loads on the way (the same one again too) is announced.</summary>
 	public void Frames(int count)
 	{
 		for (int i = 0; i < count; i++)
 		{
-			string scene = Application.loadedLevelName;
 			Runtime.Frame(FrameTime);
-			if (Application.loadedLevelName != scene)
+			if (Time.timeSinceLevelLoad == 0f)
 			{
 				print(Stamp() + "== Scene " + Application.loadedLevelName + " ==");
 				Remember();

@@ -47,11 +47,24 @@ public static class FingerGestures
 	static Finger dragFinger, pinchA, pinchB;
 	static float pinchDistance;
 
-	/// <summary>Forgets the fingers and gestures in progress; fingers still down are ignored until they lift.</summary>
+	/// <summary>
+	/// Forgets the fingers and gestures in progress (fingers still down are ignored until they lift)
+	/// and the handlers: the player calls it for a fresh engine, which a new run of the app is.
+	/// </summary>
 	public static void ResetAll()
 	{
 		fingers.Clear();
 		dragFinger = pinchA = pinchB = null;
+		OnFingerDown = null;
+		OnFingerMove = null;
+		OnFingerUp = null;
+		OnTap = null;
+		OnDragBegin = null;
+		OnDragMove = null;
+		OnDragEnd = null;
+		OnSwipe = null;
+		OnPinchMove = null;
+		OnPinchEnd = null;
 	}
 
 	/// <summary>Reads this frame's touches and raises the events; the player runs it on Runtime.inputUpdate.</summary>
