@@ -55,7 +55,7 @@ public class Player
 		print(Stamp() + kind + ": " + condition + (where.Length > 0 ? "  [" + where.Trim() + "]" : string.Empty));
 	}
 
-	/// <summary>Runs frames; a scene that loads on the way is announced.</summary>
+	/// <summary>Runs frames; a scene that loads on the way (the same one again too) is announced.</summary>
 	public void Frames(int count)
 	{
 		for (int i = 0; i < count; i++)
@@ -104,16 +104,9 @@ public class Player
 		return path == name || path.EndsWith("/" + name);
 	}
 
-	static GameObject[] Live()
-	{
-		return ((Transform[])UnityEngine.Object.FindObjectsOfType(typeof(Transform))).Select(t => t.gameObject)
-			.Concat(Roots().SelectMany(r => r.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject))).Distinct().ToArray();
-	}
+	static GameObject[] Live() { return Runtime.LiveObjects(); }
 
-	static IEnumerable<GameObject> Roots()
-	{
-		return ((Transform[])UnityEngine.Object.FindObjectsOfType(typeof(Transform))).Select(t => t.root.gameObject).Distinct();
-	}
+	static IEnumerable<GameObject> Roots() { return Live().Where(g => g.transform.parent == null); }
 
 	public static string Path(GameObject go)
 	{

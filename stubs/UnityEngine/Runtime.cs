@@ -108,7 +108,8 @@ namespace UnityEngine
 			objects.Add(go);
 		}
 
-		internal static IEnumerable<GameObject> LiveObjects() { return objects.Where(o => !o.destroyed).ToArray(); }
+		/// <summary>Every object of the loaded scenes, active or not, in the order they were made.</summary>
+		public static GameObject[] LiveObjects() { return objects.Where(o => !o.destroyed).ToArray(); }
 
 		/// <summary>Loads a scene at once, as the engine does for the first scene.</summary>
 		public static void LoadScene(string name)
