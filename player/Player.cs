@@ -33,6 +33,7 @@ public class Player
 		Runtime.inputUpdate += FingerGestures.Step;
 		Runtime.sceneUnloading += () => PrintChanges();
 		FingerGestures.ResetAll();
+		FingerGestures.RemoveListeners();
 		Scenes.Register();
 	}
 
@@ -169,7 +170,7 @@ public class Player
 			print((before == null ? "+ " : "  ") + ShortName(go, all) + (after == "on" ? string.Empty : after.Substring(2)));
 		}
 		foreach (GameObject gone in shown.Keys.Where(g => !now.ContainsKey(g) && shown[g] != null))
-			if (gone.transform.parent == null || now.ContainsKey(gone.transform.parent.gameObject)) print("- " + gone.name);
+			if ((object)gone.transform.parent == null || now.ContainsKey(gone.transform.parent.gameObject)) print("- " + gone.name);
 		shown = now;
 	}
 

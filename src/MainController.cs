@@ -1077,15 +1077,15 @@ public class MainController : MonoBehaviour {
 		
 		Resources.UnloadUnusedAssets();
 		
-		// Swapping the set replaces the map prefab, then allNodes is searched again. Nodes cached
-		// from earlier may refer to destroyed objects until this runs.
+		// Swapping the set replaces the map prefab, then allNodes is taken from the new map alone:
+		// the old map is destroyed only at the end of the frame, so a scene search still finds it.
 		currentMapObject = (GameObject)Instantiate(Resources.Load(mapObjectPrefabs[_index]));
 		currentMapObject.transform.parent = worldObjectHolder;
 		currentMapObject.transform.localPosition = Vector3.zero;
 		currentMapObject.transform.localRotation = Quaternion.identity;
 		currentMapObject.transform.localScale = Vector3.one;
 		
-		allNodes = GameObject.FindObjectsOfType(typeof(Node)) as Node[];
+		allNodes = currentMapObject.GetComponentsInChildren<Node>();
 	}
 	
 	void ReadFunFact()

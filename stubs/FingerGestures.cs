@@ -54,6 +54,13 @@ public static class FingerGestures
 		dragFinger = pinchA = pinchB = null;
 	}
 
+	/// <summary>Drops every listener, as a program that starts afresh has none; the player calls it on a new engine.</summary>
+	public static void RemoveListeners()
+	{
+		OnFingerDown = null; OnFingerMove = null; OnFingerUp = null; OnTap = null; OnSwipe = null;
+		OnDragBegin = null; OnDragMove = null; OnDragEnd = null; OnPinchMove = null; OnPinchEnd = null;
+	}
+
 	/// <summary>Reads this frame's touches and raises the events; the player runs it on Runtime.inputUpdate.</summary>
 	public static void Step()
 	{

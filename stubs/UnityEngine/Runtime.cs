@@ -146,6 +146,8 @@ namespace UnityEngine
 			Time.levelLoaded = Time.time;
 			foreach (GameObject go in objects.Skip(first).ToArray())
 				if (go.activeInHierarchy) WakeObject(go);
+			// What an Awake destroyed goes before the scene's first Start and Update.
+			RunDestroys();
 		}
 
 		static void WakeObject(GameObject go)
