@@ -454,12 +454,14 @@ public class MainController : MonoBehaviour {
 	private void SetAR()
 	{
 		digitalModeActive = false;
+		DigitalOrAR();
 		ForceNewTapMe();
 	}
 	
 	private void SetDigital()
 	{
 		digitalModeActive = true;
+		DigitalOrAR();
 		ForceNewTapMe();
 	}
 	

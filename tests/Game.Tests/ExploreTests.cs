@@ -1,3 +1,4 @@
+using System;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -333,6 +334,73 @@ public class ExploreTests
 		Assert.False(h.Shown("DottedLine"));
 		MainController.instance.SetObjectDottedLineActive(h.Find("FlightPath"), true);
 		Assert.True(h.Shown("DottedLine"));
+		h.NoErrors();
+	}
+
+	static int Laser() { return Array.FindIndex(MainController.instance.toggleLasers, l => l.activeSelf); }
+
+	[Fact]
+	public void TheDigitalMapReplacesTheARMapAndItsCameraPansAndZoomsWithinLimits()
+	{
+		Harness h = Explore(true).Run("click DigitalButton");
+		Assert.Null(h.Get<Renderer>("Pyramids"));
+		Assert.True(h.Shown("DigitalMap_Left") && h.Shown("DigitalMap_Right"));
+		Assert.Equal("DigitalMap_Right", h.Get<Renderer>("DigitalMap_Right").material.mainTexture.name);
+		Assert.False(MainController.instance.laserBeam.activeSelf);
+		Assert.False(h.Shown("PauseScreen") || h.Shown("ARControls") || h.Shown("Crosshair"));
+		Assert.True(h.Shown("ARButton") && h.Shown("ResetCameraButton"));
+		Assert.Equal("DigitalCamera", Camera.main.name);
+		Assert.Throws<CommandError>(() => h.Find("TopARElements"));
+
+		Transform cam = h.Find("DigitalCamera").transform;
+		Camera lens = cam.GetComponent<Camera>();
+		h.Run("drag 640 360 840 360");
+		float step = cam.position.x;
+		Assert.InRange(step, -7f, -6f);
+		h.Run("pinch 450");
+		Assert.Equal(30f, lens.fieldOfView, 1);
+		h.Run("drag 640 360 840 360");
+		Assert.Equal(step * 1.5f, cam.position.x, 1);
+		h.Run("drag 640 360 1280 360", "drag 640 0 640 720");
+		Assert.Equal(new Vector3(-15f, 12f, -10f), cam.position);
+		h.Run("pinch 1000");
+		Assert.Equal(10f, lens.fieldOfView);
+
+		h.Run("click ResetCameraButton", "wait 0.6");
+		Assert.Equal(new Vector3(0f, 12f, 0f), cam.position);
+		Assert.Equal(60f, lens.fieldOfView);
+		h.Run("pinch -90");
+		Assert.Equal(60f, lens.fieldOfView);
+		h.Run("click HelpButton");
+		Assert.True(h.Shown("DigitalHelp"));
+		Assert.False(h.Shown("ARHelp"));
+	}
+
+	[Fact]
+	public void AnOpenNodeStopsTheMapGesturesAndATapEndingADragOrPinchIsNoTap()
+	{
+		Harness h = Explore(true).Run("click DigitalButton", "tap Pyramids", "wait 0.1", "drag 300 360 500 360", "pinch 100");
+		Assert.True(h.Shown("TheViewer"));
+		Transform cam = h.Find("DigitalCamera").transform;
+		Assert.Equal(new Vector3(0f, 12f, 0f), cam.position);
+		Assert.Equal(60f, cam.GetComponent<Camera>().fieldOfView);
+
+		int laser = Laser();
+		h.Run("click BackButton", "drag 640 360 840 360", "wait 0.1", "pinch 100", "wait 0.1");
+		Assert.NotEqual(0f, cam.position.x);
+		Assert.Equal(laser, Laser());
+		h.Run("tap 640 650");
+		Assert.NotEqual(laser, Laser());
+	}
+
+	[Fact]
+	public void BackToARTheDigitalMapGoesAndTheARCameraTargetsAndInterfaceCome()
+	{
+		Harness h = Explore(true).Run("key Q", "key W");
+		Assert.Throws<CommandError>(() => h.Find("DigitalMap"));
+		Assert.True(h.Shown("ARCamera") && h.Shown("ImageTargets") && h.Shown("ARControls") && h.Shown("Crosshair"));
+		Assert.False(h.Shown("DigitalCamera") || h.Shown("DigitalControls"));
+		Assert.Equal("ARCamera", Camera.main.name);
 		h.NoErrors();
 	}
 }
