@@ -14,5 +14,6 @@ public static partial class Scenes
 		Runtime.AddScene("LevelSelectGame", VirtualReality);
 		MenuAssets();
 		GameModeAssets();
+		ExploreAssets();
 	}
 }
