@@ -159,12 +159,18 @@ public class Player
 			if (before == after) continue;
 			bool parentChanged = go.transform.parent != null && ActiveChanged(go.transform.parent.gameObject, now);
 			if (after == null) { if (!parentChanged) print("- " + ShortName(go, all)); continue; }
-			if (before == null && parentChanged && after == "on") continue;
+			if (before == null && parentChanged && (after == "on" || Caption(go))) continue;
 			print((before == null ? "+ " : "  ") + ShortName(go, all) + (after == "on" ? string.Empty : after.Substring(2)));
 		}
 		foreach (GameObject gone in shown.Keys.Where(g => !now.ContainsKey(g) && shown[g] != null))
 			if ((object)gone.transform.parent == null || now.ContainsKey(gone.transform.parent.gameObject)) print("- " + gone.name);
 		shown = now;
+	}
+
+	/// <summary>A button's caption shows with its button; only a change of its text is news.</summary>
+	static bool Caption(GameObject go)
+	{
+		return go.GetComponent<UILabel>() != null && go.transform.parent.GetComponent<Collider>() != null;
 	}
 
 	bool ActiveChanged(GameObject go, Dictionary<GameObject, string> now)
