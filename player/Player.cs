@@ -33,6 +33,7 @@ public class Player
 		Runtime.inputUpdate += FingerGestures.Step;
 		Runtime.sceneUnloading += () => PrintChanges();
 		FingerGestures.ResetAll();
+		FingerGestures.RemoveHandlers();
 		Scenes.Register();
 	}
 

@@ -26,9 +26,8 @@ public class GyroController1 : MonoBehaviour
 	{
 
 		Quaternion Holder = Input.gyro.attitude;
-		// Flips z and w of the raw attitude, then turns -90 degrees about the object's forward
-		// axis.
-		return new Quaternion (Holder.x, Holder.y, -Holder.z, -Holder.w) * Quaternion.AngleAxis (-90, transform.forward);
+		// Flips z and w of the raw attitude, then turns -90 degrees about the forward axis.
+		return new Quaternion (Holder.x, Holder.y, -Holder.z, -Holder.w) * Quaternion.AngleAxis (-90, Vector3.forward);
 	}
 
 	//lets user set initial anchor rotation, to be used when calibrating figiure

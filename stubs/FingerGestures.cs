@@ -54,6 +54,21 @@ public static class FingerGestures
 		dragFinger = pinchA = pinchB = null;
 	}
 
+	/// <summary>Drops every handler, for a fresh engine: the objects that listened are gone.</summary>
+	public static void RemoveHandlers()
+	{
+		OnFingerDown = null;
+		OnFingerMove = null;
+		OnFingerUp = null;
+		OnTap = null;
+		OnDragBegin = null;
+		OnDragMove = null;
+		OnDragEnd = null;
+		OnSwipe = null;
+		OnPinchMove = null;
+		OnPinchEnd = null;
+	}
+
 	/// <summary>Reads this frame's touches and raises the events; the player runs it on Runtime.inputUpdate.</summary>
 	public static void Step()
 	{

@@ -13,5 +13,6 @@ public static partial class Scenes
 		Runtime.AddScene("GameMode", GameMode);
 		Runtime.AddScene("LevelSelectGame", VirtualReality);
 		MenuAssets();
+		CaveAssets();
 	}
 }
