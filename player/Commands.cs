@@ -79,12 +79,12 @@ public static class Commands
 		p.Frames(1);
 	}
 
-	/// <summary>Where an object shows on screen: through the UI camera for the interface, else the main camera.</summary>
+	/// <summary>Where an object shows on screen: through the UI camera for the interface, else the main camera, else a camera it is in front of.</summary>
 	static Vector2 ScreenPoint(GameObject go)
 	{
 		bool ui = false;
 		for (Transform t = go.transform; t != null; t = t.parent) ui |= t.GetComponent<UIRoot>() != null;
-		Camera cam = ui ? UICamera.mainCamera : Camera.main;
+		Camera cam = ui ? UICamera.mainCamera : Camera.main ?? ((Camera[])UnityEngine.Object.FindObjectsOfType(typeof(Camera))).FirstOrDefault(c => c.enabled && c.WorldToScreenPoint(go.transform.position).z > 0);
 		if (cam == null) throw new CommandError("No camera shows " + go.name);
 		Vector3 s = cam.WorldToScreenPoint(go.transform.position);
 		return new Vector2(s.x, s.y);

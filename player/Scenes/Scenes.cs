@@ -15,5 +15,6 @@ public static partial class Scenes
 		MenuAssets();
 		GameModeAssets();
 		ExploreAssets();
+		CaveAssets();
 	}
 }
