@@ -39,11 +39,17 @@ public static partial class Scenes
 		GameObject menu = Hidden(Obj("PurchaseMenu", root));
 		PurchaseMenu purchase = Add<PurchaseMenu>(menu);
 		purchase.mMenu = menu;
-		Label("Offer", menu, "UNLOCK THE DIGITAL MAP AND THE VIRTUAL REALITY CAVE", 0f, 200f);
+		PurchaseButtons(menu, menu);
 		purchase.updateLocks = new[] { Sprite("DigitalMapLock", menu, -100f, 100f).gameObject, Sprite("CaveLock", menu, 100f, 100f).gameObject };
-		Button("BuyButton", menu, menu, "ButtonBuy", 0f, 0f);
-		Button("RestoreButton", menu, menu, "ButtonRestore", 0f, -80f);
-		Button("CancelButton", menu, menu, "ButtonCancel", 0f, -160f);
 		Add<HideShowOnClick>(Button("FullModeButton", mainMenu, null, null, 0f, -160f)).ShowThese = new[] { menu };
+	}
+
+	/// <summary>A purchase menu's offer and its buy, restore and cancel buttons, sent to target.</summary>
+	static void PurchaseButtons(GameObject menu, GameObject target)
+	{
+		Label("Offer", menu, "UNLOCK THE DIGITAL MAP AND THE VIRTUAL REALITY CAVE", 0f, 200f);
+		Button("BuyButton", menu, target, "ButtonBuy", 0f, 0f);
+		Button("RestoreButton", menu, target, "ButtonRestore", 0f, -80f);
+		Button("CancelButton", menu, target, "ButtonCancel", 0f, -160f);
 	}
 }
