@@ -34,6 +34,7 @@ public class Player
 		Runtime.sceneUnloading += () => PrintChanges();
 		FingerGestures.ResetAll();
 		FingerGestures.RemoveListeners();
+		Prime31.FacebookAndroid.Reset();
 		Scenes.Register();
 	}
 

@@ -50,6 +50,13 @@ namespace Prime31
 			Runtime.Say("Facebook: init");
 		}
 
+		/// <summary>A fresh app: no session and no permission granted.</summary>
+		public static void Reset()
+		{
+			sessionOpen = false;
+			permissions.Clear();
+		}
+
 		public static bool isSessionValid() { return sessionOpen; }
 
 		internal static bool HasPermission(string permission) { return permissions.Contains(permission); }

@@ -101,6 +101,7 @@ public static partial class Scenes
 		ExploreInterface(main, root);
 		ExploreViewer(main, root);
 		ExploreStore(main, root);
+		ExplorePictures(main, root);
 	}
 
 	/// <summary>An object that is drawn but that rays pass through.</summary>
