@@ -13,7 +13,7 @@ public class NgAnimation
 	Animation tarAnimation, int tarIndex, AnimationClip srcClip)
 	{
 		int	i	= 0;
-		AnimationClip []arrClip = new AnimationClip[ tarAnimation.GetClipCount() - tarIndex + 1];
+		AnimationClip []arrClip = new AnimationClip[ tarAnimation.GetClipCount() - tarIndex - 1];
 		
 		foreach( AnimationState tarClip in tarAnimation )
 		{

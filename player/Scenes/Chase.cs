@@ -60,6 +60,7 @@ public static partial class Scenes
 		ChaseFound(game, root, bg);
 		ChaseGameOver(game, root);
 		ChaseScreens(game, root);
+		ChaseExtras(game);
 	}
 
 	/// <summary>The world holder: the map, its nodes, the plane with its trail, the hint and the zoom camera.</summary>

@@ -100,6 +100,7 @@ public static partial class Scenes
 		GameObject root = UIRoot(out Camera uiCamera);
 		ExploreInterface(main, root);
 		ExploreViewer(main, root);
+		ExploreExtras(main, root);
 	}
 
 	/// <summary>An object that is drawn but that rays pass through.</summary>

@@ -64,6 +64,7 @@ public static partial class Scenes
 		Hidden(bar.gameObject);
 		Store(root);
 		PurchaseMenu(root, menu);
+		MenuExtras(root, menu);
 	}
 
 	/// <summary>A hidden loading screen whose title and picture fade in.</summary>
