@@ -102,6 +102,7 @@ public static partial class Scenes
 		ExploreViewer(main, root);
 		ExploreStore(main, root);
 		ExplorePictures(main, root);
+		ExploreExtras(main, root);
 	}
 
 	/// <summary>An object that is drawn but that rays pass through.</summary>
