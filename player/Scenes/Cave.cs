@@ -101,15 +101,18 @@ public static partial class Scenes
 		return set;
 	}
 
-	/// <summary>A cave node with its picture facing the camera and its label: a dotted line up to a tag that faces the camera.</summary>
+	/// <summary>
+	/// A cave node (its data names it, since CaveNode's own Start stands in for Node's) with its picture
+	/// facing the camera and its label: a dotted line up to a tag that faces the camera.
+	/// </summary>
 	static GameObject CaveNode(GameObject set, Wonder w, Transform cam)
 	{
 		GameObject go = Scaled(Solid(w.name, set, w.at.x, w.at.y, w.at.z), 2f, 2f, 2f);
-		Node node = Add<Node>(go);
+		Node node = Add<CaveNode>(go);
 		node.isCaveNode = true;
 		node.mNodeData = new NodeData
 		{
-			mSymbol = w.symbol, mDisplayName = w.display, funFact = w.funFact, sourcesText = "Sources: encyclopedia",
+			mName = w.name, mSymbol = w.symbol, mDisplayName = w.display, funFact = w.funFact, sourcesText = "Sources: encyclopedia",
 			mModelViewerPrefabName = "Models/" + w.name, mVideoPath = w.video, isVideo = w.video != "",
 		};
 		Add<LookAt>(Add<MeshRenderer>(Obj("Image", go)).gameObject).target = cam;
