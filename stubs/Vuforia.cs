@@ -42,8 +42,6 @@ namespace Vuforia
 		readonly List<ITrackableEventHandler> handlers = new List<ITrackableEventHandler>();
 		Status status = Status.NOT_FOUND;
 
-		public Status CurrentStatus { get { return status; } }
-
 		public void RegisterTrackableEventHandler(ITrackableEventHandler handler)
 		{
 			handlers.Add(handler);

@@ -27,7 +27,6 @@ public class UISlider : MonoBehaviour
 
 public class UICheckbox : MonoBehaviour
 {
-	public UISprite checkSprite;
 	public bool startsChecked = true;
 	public GameObject eventReceiver;
 	public string functionName = "OnActivate";
@@ -59,7 +58,6 @@ public class UICheckbox : MonoBehaviour
 	{
 		bool changed = force || mChecked != state;
 		mChecked = state;
-		if (checkSprite != null) checkSprite.alpha = state ? 1f : 0f;
 		if (!changed || string.IsNullOrEmpty(functionName)) return;
 		GameObject receiver = eventReceiver != null ? eventReceiver : gameObject;
 		receiver.SendMessage(functionName, state, SendMessageOptions.DontRequireReceiver);
@@ -71,18 +69,16 @@ public class UIButtonMessage : MonoBehaviour
 {
 	public GameObject target;
 	public string functionName;
-	public bool includeChildren;
 
 	void OnClick()
 	{
 		if (!enabled) return;
 		GameObject go = target != null ? target : gameObject;
-		if (includeChildren) go.BroadcastMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-		else go.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 	}
 }
 
-/// <summary>Lays its children out in name order, one cell apart, on Start and when repositionNow is set.</summary>
+/// <summary>Lays its active children out in name order, one cell apart, on Start and when repositionNow is set.</summary>
 public class UIGrid : MonoBehaviour
 {
 	public enum Arrangement { Horizontal, Vertical }
@@ -90,8 +86,6 @@ public class UIGrid : MonoBehaviour
 	public Arrangement arrangement = Arrangement.Horizontal;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
-	public bool sorted;
-	public bool hideInactive = true;
 	public bool repositionNow;
 
 	void Start() { Reposition(); }
@@ -107,7 +101,7 @@ public class UIGrid : MonoBehaviour
 	{
 		List<Transform> children = new List<Transform>();
 		foreach (Transform child in transform)
-			if (!hideInactive || child.gameObject.activeSelf) children.Add(child);
+			if (child.gameObject.activeSelf) children.Add(child);
 		children.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
 		for (int i = 0; i < children.Count; i++)
 		{

@@ -34,10 +34,7 @@ public class UILabel : UIWidget
 	}
 }
 
-public class UISprite : UIWidget
-{
-	public string spriteName;
-}
+public class UISprite : UIWidget { }
 
 public class UITexture : UIWidget
 {

@@ -62,7 +62,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(Flags))
 				{
 					if (f.IsNotSerialized || f.IsInitOnly) continue;
-					if (!own && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					if (!own && !f.IsPublic) continue;
 					if (!own && !Serializable(f.FieldType)) continue;
 					f.SetValue(to, Copy(f.GetValue(from), map));
 				}
@@ -76,7 +76,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(Flags))
 				{
 					if (f.IsNotSerialized || f.IsInitOnly || f.GetValue(target) != null || !Serializable(f.FieldType)) continue;
-					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					if (!f.IsPublic) continue;
 					if (f.FieldType == typeof(string)) f.SetValue(target, string.Empty);
 					else if (f.FieldType.IsArray) f.SetValue(target, Array.CreateInstance(f.FieldType.GetElementType(), 0));
 					else if (!typeof(Object).IsAssignableFrom(f.FieldType) && !f.FieldType.IsValueType)

@@ -234,11 +234,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Light : Behaviour
-	{
-		public Color color = Color.white;
-		public float intensity = 1f;
-	}
+	public class Light : Behaviour { }
 
 	public class AudioClip : Object
 	{
@@ -277,11 +273,6 @@ namespace UnityEngine
 		}
 
 		public void Stop() { playedAt = -1f; }
-
-		public void PlayOneShot(AudioClip clip, float volumeScale)
-		{
-			if (clip != null) Runtime.Say("Sound: " + name + " plays " + clip.name);
-		}
 	}
 
 	public class AnimationClip : Object { }
@@ -320,19 +311,12 @@ namespace UnityEngine
 		public bool isPlaying { get { return playing != null; } }
 	}
 
+	/// <summary>No particle is simulated, so there are none to clear; playing says so.</summary>
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
-
-		public void Play()
-		{
-			isPlaying = true;
-			Runtime.Say("Particles: " + name + " play");
-		}
+		public void Play() { Runtime.Say("Particles: " + name + " play"); }
 
 		public void Clear() { }
-
-		public void Stop() { isPlaying = false; }
 	}
 
 	public static class Handheld

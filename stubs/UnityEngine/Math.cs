@@ -57,7 +57,6 @@ namespace UnityEngine
 		public static Vector3 zero => new Vector3(0f, 0f, 0f);
 		public static Vector3 one => new Vector3(1f, 1f, 1f);
 		public static Vector3 up => new Vector3(0f, 1f, 0f);
-		public static Vector3 down => new Vector3(0f, -1f, 0f);
 		public static Vector3 forward => new Vector3(0f, 0f, 1f);
 		public static Vector3 back => new Vector3(0f, 0f, -1f);
 		public static Vector3 right => new Vector3(1f, 0f, 0f);
@@ -449,10 +448,8 @@ namespace UnityEngine
 	{
 		public const float PI = (float)Math.PI;
 		public const float Infinity = float.PositiveInfinity;
-		public const float NegativeInfinity = float.NegativeInfinity;
 		public const float Deg2Rad = PI * 2f / 360f;
 		public const float Rad2Deg = 1f / Deg2Rad;
-		public const float Epsilon = float.Epsilon;
 
 		public static float Abs(float f) => Math.Abs(f);
 		public static int Abs(int i) => Math.Abs(i);
@@ -484,9 +481,6 @@ namespace UnityEngine
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
 		// Like the engine, halves round to the even neighbour.
 		public static int RoundToInt(float f) => (int)Math.Round(f);
-
-		public static bool Approximately(float a, float b) =>
-			Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
 	}
 
 	public struct Color
@@ -500,10 +494,8 @@ namespace UnityEngine
 		public static Color black => new Color(0f, 0f, 0f, 1f);
 		public static Color red => new Color(1f, 0f, 0f, 1f);
 		public static Color green => new Color(0f, 1f, 0f, 1f);
-		public static Color blue => new Color(0f, 0f, 1f, 1f);
 		public static Color cyan => new Color(0f, 1f, 1f, 1f);
 		public static Color clear => new Color(0f, 0f, 0f, 0f);
-		public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
 
 		public static Color Lerp(Color x, Color y, float t)
 		{
@@ -549,7 +541,6 @@ namespace UnityEngine
 			this.direction = direction.normalized;
 		}
 
-		public Vector3 GetPoint(float distance) => origin + direction * distance;
 	}
 
 	public static class Random

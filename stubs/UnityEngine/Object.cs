@@ -13,9 +13,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public class HideInInspector : Attribute { }
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public class SerializeField : Attribute { }
-
 	[AttributeUsage(AttributeTargets.Class)]
 	public class ExecuteInEditMode : Attribute { }
 
@@ -288,8 +285,6 @@ namespace UnityEngine
 		}
 
 		internal void SetEnabledRaw(bool value) { mEnabled = value; }
-
-		public bool isActiveAndEnabled { get { return mEnabled && owner.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -311,7 +306,6 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time) { Runtime.AddInvoke(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Runtime.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Runtime.CancelInvokes(this); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}
@@ -474,6 +468,5 @@ namespace UnityEngine
 		}
 
 		public Vector3 TransformPoint(Vector3 point) { return localToWorldMatrix.MultiplyPoint3x4(point); }
-		public Vector3 InverseTransformPoint(Vector3 point) { return worldToLocalMatrix.MultiplyPoint3x4(point); }
 	}
 }

@@ -46,7 +46,7 @@ namespace UnityEngine
 		public static int scenesLoaded { get { return sceneCount; } }
 
 		/// <summary>How long an asynchronous scene load takes, in simulated seconds.</summary>
-		public static float sceneLoadSeconds = 0.5f;
+		const float sceneLoadSeconds = 0.5f;
 
 		/// <summary>Runs at the start of each frame, before Start and Update: input handling hooks in here.</summary>
 		public static event Action inputUpdate;
@@ -83,7 +83,6 @@ namespace UnityEngine
 			PlayerPrefs.Reload();
 			Application.ClearLogHandlers();
 			Application.loadedLevelName = string.Empty;
-			Application.loadedLevel = -1;
 		}
 
 		public static void AddScene(string name, Action build) { scenes.Add(new KeyValuePair<string, Action>(name, build)); }
@@ -147,7 +146,6 @@ namespace UnityEngine
 			try { scenes[index].Value(); }
 			finally { building = false; }
 			Application.loadedLevelName = scenes[index].Key;
-			Application.loadedLevel = index;
 			Time.levelLoaded = Time.time;
 			foreach (GameObject go in objects.Skip(first).ToArray())
 				if (go.activeInHierarchy) WakeObject(go);

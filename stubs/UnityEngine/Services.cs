@@ -52,7 +52,6 @@ namespace UnityEngine
 		public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "game-player-data");
 		public static string streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 		public static string loadedLevelName { get; internal set; }
-		public static int loadedLevel { get; internal set; }
 		public static bool isPlaying { get { return true; } }
 
 		public static void LoadLevel(string name) { Runtime.RequestLoad(Runtime.SceneIndex(name)); }
@@ -124,8 +123,6 @@ namespace UnityEngine
 		public static Touch[] touches = new Touch[0];
 		public static Vector3 mousePosition;
 		public static Gyroscope gyro = new Gyroscope();
-
-		public static int touchCount { get { return touches.Length; } }
 
 		/// <summary>Sets the fingers for the next frame; the mouse position follows the first one.</summary>
 		public static void SetTouches(params Touch[] fingers)
@@ -276,16 +273,11 @@ namespace UnityEngine
 		readonly int startFrame;
 		readonly byte[] data;
 
-		public string url { get; private set; }
-		public string error { get; private set; }
-
 		public WWW(string url)
 		{
-			this.url = url;
 			startFrame = Time.frameCount;
 			string path = url.StartsWith("file://") ? url.Substring("file://".Length) : url;
 			if (File.Exists(path)) data = File.ReadAllBytes(path);
-			else error = "Couldn't open file " + path;
 		}
 
 		public bool isDone { get { return Time.frameCount > startFrame; } }
