@@ -168,10 +168,10 @@ public class Player
 		shown = now;
 	}
 
-	/// <summary>A button's caption shows with its button; only a change of its text is news.</summary>
+	/// <summary>A button's caption (its child "Label") shows with its button; only a change of its text is news.</summary>
 	static bool Caption(GameObject go)
 	{
-		return go.GetComponent<UILabel>() != null && go.transform.parent.GetComponent<Collider>() != null;
+		return go.name == "Label" && go.transform.parent.GetComponent<Collider>() != null;
 	}
 
 	bool ActiveChanged(GameObject go, Dictionary<GameObject, string> now)
