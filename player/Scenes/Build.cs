@@ -80,6 +80,15 @@ public static class Build
 		return go;
 	}
 
+	/// <summary>The button also hides and shows objects when it is clicked.</summary>
+	public static GameObject HideShow(GameObject button, GameObject[] hide, GameObject[] show)
+	{
+		HideShowOnClick click = Add<HideShowOnClick>(button);
+		click.HideThese = hide;
+		click.ShowThese = show;
+		return button;
+	}
+
 	public static UISlider Slider(string name, GameObject parent, float value, GameObject receiver = null, string function = null)
 	{
 		GameObject go = Scaled(Obj(name, parent), 400f, 20f);

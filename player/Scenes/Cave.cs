@@ -33,18 +33,8 @@ public static partial class Scenes
 		{
 			Clip(w.name.ToLower() + "-o", 1.5f);
 			Clip(w.name.ToLower() + "-ff", 8f);
-			Prefab("Models/" + w.name, () => Model(w.name));
+			Prefab("Models/" + w.name, () => ViewerModel(w.name, 0.5f, -20f));
 		}
-	}
-
-	static GameObject Model(string name)
-	{
-		// The viewer keeps a copy's world scale when it parents it under the UI: 0.5 is 180 UI units.
-		GameObject model = Scaled(Solid(name, null), 0.5f, 0.5f, 0.5f);
-		model.tag = "Node";
-		Add<ExtraMetaData>(model).myPositionModifierY = -20f;
-		Add<MeshRenderer>(Scaled(Obj("Disk", model, 0f, -0.5f), 1f, 0.05f, 1f));
-		return model;
 	}
 
 	static void VirtualReality()
@@ -219,8 +209,8 @@ public static partial class Scenes
 		LeftHalf(main.modelFingerAnimation);
 		main.dragPinchNotification = Hidden(Label("DragPinchNotification", viewer, "DRAG TO SPIN, PINCH TO ZOOM", -320f, -250f).gameObject);
 		main.ViewedObjectName = Label("Name", viewer, "", 0f, 300f);
-		main.ViewedObjectIcons = Symbols(viewer, "Symbol");
-		main.viewerTitleBGSets = Symbols(viewer, "TitleBar");
+		main.ViewedObjectIcons = Symbols(viewer, "Symbol", -300f, 300f);
+		main.viewerTitleBGSets = Symbols(viewer, "TitleBar", -300f, 300f);
 		Button("NameAudioButton", viewer, main.gameObject, "PlayNameAudio", 300f, 300f);
 		main.nameAudioSource = Audio(Obj("NameAudio", viewer));
 		cave.ViewerReturnButton = Button("ReturnButton", viewer, main.gameObject, "CloseViewer", -520f, 310f).GetComponent<UIButtonMessage>();
@@ -233,17 +223,8 @@ public static partial class Scenes
 		main.ViewedObjectFunFact = Label("FunFact", panel, "");
 		main.VeiwedObjectSourcesText = Label("Sources", panel, "", 0f, -150f);
 		main.ViewerFunFactAudio = Button("ReadFunFactButton", wing, main.gameObject, "ReadFunFact", 0f, -310f);
-		main.VideoObjectTemplate = Prefab(null, VideoTemplate);
+		main.VideoObjectTemplate = Prefab(null, () => VideoObject("Video"));
 		ViewerButtons(cave, main, viewer);
-	}
-
-	/// <summary>One hidden sprite a symbol, in the order Ancient, Modern, Natural, other.</summary>
-	static GameObject[] Symbols(GameObject viewer, string kind)
-	{
-		string[] symbols = { "Ancient", "Modern", "Natural", "Other" };
-		GameObject[] made = new GameObject[symbols.Length];
-		for (int i = 0; i < symbols.Length; i++) made[i] = Hidden(Sprite(symbols[i] + kind, viewer, -300f, 300f).gameObject);
-		return made;
 	}
 
 	/// <summary>The split-view set, the full-screen set and the camera-mode set, and the picture they open.</summary>
@@ -256,7 +237,7 @@ public static partial class Scenes
 		main.ViewerFullScreenButton = Button("FullScreenButton", split, cave.gameObject, "ToggleFullScreen", -520f, 0f);
 		Button("ModelToggleButton", split, main.gameObject, "ToggleViewerPrefab", -300f, 0f);
 		Button("ExitFullScreenButton", full, main.gameObject, "ToggleFullScreen", -520f, 0f);
-		ShowHide(Button("CameraButton", full, main.gameObject, "EnterCameraMode", -300f, 0f), full, camera);
+		HideShow(Button("CameraButton", full, main.gameObject, "EnterCameraMode", -300f, 0f), new[] { full }, new[] { camera });
 		Button("ExitCameraButton", camera, main.gameObject, "ExitCameraMode", -520f, 0f);
 
 		GameObject picture = Hidden(Obj("Picture", viewer));
@@ -264,26 +245,7 @@ public static partial class Scenes
 		shown.viewedObjectPivot = main.ViewedObjectModelPivot.gameObject;
 		shown.myViewedObjectPivot = Obj("PicturePivot", picture);
 		shown.CaveCamera = cave.CaveCamera.GetComponent<Camera>();
-		ShowHide(Button("PictureButton", split, null, null, -80f, 0f), null, picture);
-		ShowHide(Button("ClosePictureButton", picture, null, null, 520f, 310f), picture, null);
-	}
-
-	static void ShowHide(GameObject button, GameObject hide, GameObject show)
-	{
-		HideShowOnClick click = Add<HideShowOnClick>(button);
-		click.HideThese = hide == null ? new GameObject[0] : new[] { hide };
-		click.ShowThese = show == null ? new GameObject[0] : new[] { show };
-		click.HideSingle = click.ShowSingle = new GameObject[0];
-	}
-
-	/// <summary>The video object the viewer copies: tapped, it plays its movie; it is sized to a share of the screen's width.</summary>
-	static GameObject VideoTemplate()
-	{
-		GameObject video = Scaled(Solid("Video", null), 1.7f, 0.96f, 1f / 360f);
-		Add<VideoHandler>(video);
-		ResizeByScreen size = Add<ResizeByScreen>(video);
-		size.scaleWidth = true;
-		size.percentWidth = 0.48f;
-		return video;
+		HideShow(Button("PictureButton", split, null, null, -80f, 0f), new GameObject[0], new[] { picture });
+		HideShow(Button("ClosePictureButton", picture, null, null, 520f, 310f), new[] { picture }, new GameObject[0]);
 	}
 }

@@ -126,18 +126,10 @@ public static partial class Scenes
 		game.DigitalCamera = Hidden(digital.gameObject);
 
 		game.imageTargets = Obj("ImageTargets");
-		game.mainMapTracker = Sheet("MainMap", game.imageTargets, 0f, false);
-		Sheet("MapPieceWest", game.imageTargets, -7.5f, false);
-		Sheet("MapPieceEast", game.imageTargets, 7.5f, false);
-		Sheet("DemoSheet", game.imageTargets, 0f, true);
-	}
-
-	static GameObject Sheet(string name, GameObject parent, float x, bool demo)
-	{
-		GameObject go = Obj(name, parent, x, 0f);
-		Add<TrackableBehaviour>(go).TrackableName = name;
-		Add<MapPieceTrackableEventHandler>(go).isDemoTracker = demo;
-		return go;
+		game.mainMapTracker = Sheet("MainMap", game.imageTargets, 0f, 0f, false);
+		Sheet("MapPieceWest", game.imageTargets, -7.5f, 0f, false);
+		Sheet("MapPieceEast", game.imageTargets, 7.5f, 0f, false);
+		Sheet("DemoSheet", game.imageTargets, 0f, 0f, true);
 	}
 
 	/// <summary>The HUD: fuel gauge, phone button, camera reset, logo, aimed node's name, wrong-choice feedback, plane arrow.</summary>
@@ -165,14 +157,6 @@ public static partial class Scenes
 	{
 		Add<Animation>(button).AddClip(new AnimationClip(), "Ring");
 		return button;
-	}
-
-	static void HideShow(GameObject button, GameObject[] hide, GameObject[] show)
-	{
-		HideShowOnClick hs = Add<HideShowOnClick>(button);
-		hs.HideThese = hide;
-		hs.ShowThese = show;
-		hs.HideSingle = hs.ShowSingle = new GameObject[0];
 	}
 
 	static GameObject ChaseScreen(string name, GameObject root, string title, bool shown = false)

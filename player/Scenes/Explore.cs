@@ -30,7 +30,7 @@ public static partial class Scenes
 			Clip(n.name.ToLower() + "-o", 1.5f);
 			if (n.fact != "") Clip(n.name.ToLower() + "-ff", 4f);
 			float offset = i * 5f;
-			Prefab("Models/" + n.name, () => ExploreModel(n.name, offset));
+			Prefab("Models/" + n.name, () => ViewerModel(n.name, UIUnits(150f), offset));
 		}
 		for (int i = 0; i < exploreSets.Length; i++)
 		{
@@ -42,12 +42,12 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A blank model: a body that drags take hold of, and a "Disk" stand that camera mode hides. Its
-	/// world size is kept when it goes under the viewer, so it is 150 UI units there.
+	/// A blank model for the viewer: a body that drags take hold of, and a "Disk" stand that camera
+	/// mode hides. Its world size is kept when it goes under the viewer's UI.
 	/// </summary>
-	static GameObject ExploreModel(string name, float offsetY)
+	static GameObject ViewerModel(string name, float size, float offsetY)
 	{
-		GameObject model = Scaled(Solid(name, null), UIUnits(150f), UIUnits(150f), UIUnits(150f));
+		GameObject model = Scaled(Solid(name, null), size, size, size);
 		model.tag = "Node";
 		Add<ExtraMetaData>(model).myPositionModifierY = offsetY;
 		Add<MeshRenderer>(Obj("Disk", model, 0f, -0.5f));
@@ -155,6 +155,7 @@ public static partial class Scenes
 		main.digitalMap_Right = Scaled(Marker("DigitalMap_Right", main.digitalMap, 4f), 8f, 0.1f, 9f);
 	}
 
+	/// <summary>A printed sheet that the AR camera tracks, reporting to whichever controller the scene has.</summary>
 	static GameObject Sheet(string name, GameObject parent, float x, float z, bool demo)
 	{
 		GameObject sheet = Obj(name, parent, x, 0f, z);
@@ -166,12 +167,7 @@ public static partial class Scenes
 	/// <summary>A button that sends function to target and also shows and hides objects.</summary>
 	static GameObject ShowHide(string name, GameObject parent, GameObject target, string function, GameObject[] hide, GameObject[] show, float x, float y)
 	{
-		GameObject button = Button(name, parent, target, function, x, y);
-		HideShowOnClick toggle = Add<HideShowOnClick>(button);
-		toggle.HideThese = hide;
-		toggle.ShowThese = show;
-		toggle.HideSingle = toggle.ShowSingle = new GameObject[0];
-		return button;
+		return HideShow(Button(name, parent, target, function, x, y), hide, show);
 	}
 
 	/// <summary>The explore interface, the pause screen, the unlock prompt, the help page and the mode menu.</summary>
@@ -263,16 +259,10 @@ public static partial class Scenes
 		main.modelFingerAnimation = Hidden(Sprite("FingerAnimation", viewer, 0f, -100f).gameObject);
 		LeftHalf(main.modelFingerAnimation);
 		main.dragPinchNotification = Hidden(Label("DragPinchHint", viewer, "Drag to turn, pinch to zoom", -320f, -300f).gameObject);
-		main.VideoObjectTemplate = Prefab(null, VideoObject);
+		main.VideoObjectTemplate = Prefab(null, () => VideoObject("VideoObject"));
 
-		main.ViewedObjectIcons = new GameObject[4];
-		main.viewerTitleBGSets = new GameObject[4];
-		string[] symbols = { "Ancient", "Modern", "Natural", "Other" };
-		for (int i = 0; i < 4; i++)
-		{
-			main.ViewedObjectIcons[i] = Hidden(Sprite(symbols[i] + "Symbol", viewer, 120f, 290f).gameObject);
-			main.viewerTitleBGSets[i] = Hidden(Sprite(symbols[i] + "Title", viewer, 320f, 290f).gameObject);
-		}
+		main.ViewedObjectIcons = Symbols(viewer, "Symbol", 120f, 290f);
+		main.viewerTitleBGSets = Symbols(viewer, "Title", 320f, 290f);
 		main.ViewedObjectName = Label("ObjectName", viewer, "", 320f, 290f);
 		GameObject wing = Obj("RightWing", viewer, 320f, 0f);
 		main.ViewerRightWingBackground = wing;
@@ -317,12 +307,21 @@ public static partial class Scenes
 		place.positionByX = -0.25f;
 	}
 
+	/// <summary>One hidden sprite a symbol, in the order Ancient, Modern, Natural, other.</summary>
+	static GameObject[] Symbols(GameObject viewer, string kind, float x, float y)
+	{
+		string[] symbols = { "Ancient", "Modern", "Natural", "Other" };
+		GameObject[] made = new GameObject[symbols.Length];
+		for (int i = 0; i < symbols.Length; i++) made[i] = Hidden(Sprite(symbols[i] + kind, viewer, x, y).gameObject);
+		return made;
+	}
+
 	static float UIUnits(float size) { return size * 2f / UIHeight; }
 
 	/// <summary>The viewer's video screen: tapped, it plays the node's video.</summary>
-	static GameObject VideoObject()
+	static GameObject VideoObject(string name)
 	{
-		GameObject video = Scaled(Solid("VideoObject", null), UIUnits(614f), UIUnits(345f), UIUnits(1f));
+		GameObject video = Scaled(Solid(name, null), UIUnits(614f), UIUnits(345f), UIUnits(1f));
 		Add<VideoHandler>(video);
 		ResizeByScreen size = Add<ResizeByScreen>(video);
 		size.scaleWidth = true;

@@ -127,8 +127,8 @@ public static partial class Scenes
 
 		GameObject unlock = scene.unlockDigitalPrompt = Hidden(Obj("UnlockPrompt", root));
 		Label("Message", unlock, "The digital mode comes with the full version. Unlock it from the main menu.", 0f, 80f);
-		HideOnClick(Button("PlayARInstead", unlock, target, "StartARInstructions", -120f, -40f), unlock);
-		HideOnClick(Button("CloseUnlockPrompt", unlock, null, null, 120f, -40f), unlock);
+		HideShow(Button("PlayARInstead", unlock, target, "StartARInstructions", -120f, -40f), new[] { unlock }, new GameObject[0]);
+		HideShow(Button("CloseUnlockPrompt", unlock, null, null, 120f, -40f), new[] { unlock }, new GameObject[0]);
 	}
 
 	/// <summary>The zoomed photo (no collider: any tap closes it) and the scrolling text with its close button.</summary>
@@ -146,7 +146,7 @@ public static partial class Scenes
 			scene.zoomPhotos[i] = Scaled(Sprite("ZoomPhoto" + i, scene.zoomPhotoHolder).gameObject, 600f, 450f);
 			scene.zoomTextBoxes[i] = Label("ZoomText" + i, panel, "Mission " + i + " case notes: where the stolen object was last seen.").gameObject;
 		}
-		HideOnClick(Button("CloseZoomText", scene.zoomTextHolder, null, null, 0f, -300f), scene.zoomTextHolder);
+		HideShow(Button("CloseZoomText", scene.zoomTextHolder, null, null, 0f, -300f), new[] { scene.zoomTextHolder }, new GameObject[0]);
 	}
 
 	/// <summary>The loading panel: the mission's text and photo, a transmission that types itself (smaller as it grows), the bar.</summary>
@@ -196,15 +196,7 @@ public static partial class Scenes
 		page.dontShowCheckbox = Checkbox("DontShowHelpAgain", help, null, null);
 		page.dontShowCheckbox.transform.localPosition = new Vector3(-200f, -230f, 0f);
 		page.showThisInstead = hint;
-		HideOnClick(Button("CloseHelp", help, null, null, 0f, -230f), help).ShowThese = new[] { hint };
-	}
-
-	static HideShowOnClick HideOnClick(GameObject button, GameObject hide)
-	{
-		HideShowOnClick click = Add<HideShowOnClick>(button);
-		click.HideThese = new[] { hide };
-		click.ShowThese = click.HideSingle = click.ShowSingle = new GameObject[0];
-		return click;
+		HideShow(Button("CloseHelp", help, null, null, 0f, -230f), new[] { help }, new[] { hint });
 	}
 
 	/// <summary>A solid box of the given size at a local place.</summary>
@@ -222,8 +214,6 @@ public static partial class Scenes
 	/// <summary>A drawing on the page that taps go through.</summary>
 	static GameObject Flat(string name, GameObject parent, float x, float z, float sx, float sz)
 	{
-		GameObject go = Scaled(Obj(name, parent, x, 0.01f, z), sx, 0.01f, sz);
-		Add<MeshRenderer>(go);
-		return go;
+		return Scaled(Marker(name, parent, x, 0.01f, z), sx, 0.01f, sz);
 	}
 }
