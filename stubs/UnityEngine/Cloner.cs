@@ -24,8 +24,7 @@ namespace UnityEngine
 			foreach (KeyValuePair<Object, Object> pair in map.ToArray())
 				if (pair.Key is Component && !(pair.Key is Transform)) CopyFields((Component)pair.Key, (Component)pair.Value, map);
 			foreach (GameObject go in copy.transform.Walk(false).ToArray())
-				foreach (Component c in go.components.ToArray())
-					Runtime.ComponentAdded(c);
+				Runtime.WakeObject(go);
 			return map[original];
 		}
 
@@ -62,8 +61,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(Flags))
 				{
 					if (f.IsNotSerialized || f.IsInitOnly) continue;
-					if (!own && !f.IsPublic) continue;
-					if (!own && !Serializable(f.FieldType)) continue;
+					if (!own && (!f.IsPublic || !Serializable(f.FieldType))) continue;
 					f.SetValue(to, Copy(f.GetValue(from), map));
 				}
 		}
@@ -75,8 +73,7 @@ namespace UnityEngine
 			for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(Flags))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly || f.GetValue(target) != null || !Serializable(f.FieldType)) continue;
-					if (!f.IsPublic) continue;
+					if (!f.IsPublic || f.IsNotSerialized || f.IsInitOnly || f.GetValue(target) != null || !Serializable(f.FieldType)) continue;
 					if (f.FieldType == typeof(string)) f.SetValue(target, string.Empty);
 					else if (f.FieldType.IsArray) f.SetValue(target, Array.CreateInstance(f.FieldType.GetElementType(), 0));
 					else if (!typeof(Object).IsAssignableFrom(f.FieldType) && !f.FieldType.IsValueType)

@@ -211,13 +211,18 @@ namespace UnityEngine
 		/// <summary>Calls every method of that name on the object's behaviours; inactive objects get nothing.</summary>
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
-			bool received = false;
-			if (activeInHierarchy)
-				foreach (Component c in components.ToArray())
-					if (c is MonoBehaviour && !c.destroyed)
-						received |= Messages.Call(c, methodName, value);
+			bool received = activeInHierarchy && Deliver(methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+
+		bool Deliver(string methodName, object value)
+		{
+			bool received = false;
+			foreach (Component c in components.ToArray())
+				if (c is MonoBehaviour && !c.destroyed)
+					received |= Messages.Call(c, methodName, value);
+			return received;
 		}
 
 		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
@@ -227,9 +232,7 @@ namespace UnityEngine
 		{
 			bool received = false;
 			foreach (GameObject go in transform.Walk(false).ToArray())
-				foreach (Component c in go.components.ToArray())
-					if (c is MonoBehaviour && !c.destroyed)
-						received |= Messages.Call(c, methodName, value);
+				received |= go.Deliver(methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}

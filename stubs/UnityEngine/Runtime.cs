@@ -118,16 +118,22 @@ namespace UnityEngine
 			Load(index);
 		}
 
+		static bool Known(int index)
+		{
+			if (SceneName(index) != null) return true;
+			Debug.LogError("Level " + index + " couldn't be loaded because it is not in the build settings");
+			return false;
+		}
+
 		internal static void RequestLoad(int index)
 		{
-			if (SceneName(index) == null) { Debug.LogError("Level " + index + " couldn't be loaded because it is not in the build settings"); return; }
-			pendingScene = index;
+			if (Known(index)) pendingScene = index;
 		}
 
 		internal static AsyncOperation RequestLoadAsync(int index)
 		{
 			AsyncOperation op = new AsyncOperation();
-			if (SceneName(index) == null) { Debug.LogError("Level " + index + " couldn't be loaded because it is not in the build settings"); return op; }
+			if (!Known(index)) return op;
 			op.scene = index;
 			loads.Add(op);
 			return op;
@@ -137,9 +143,8 @@ namespace UnityEngine
 		{
 			if (sceneUnloading != null) sceneUnloading();
 			foreach (GameObject go in objects.ToArray())
-				if (go.transform.parent == null && !go.transform.root.gameObject.keepOnLoad && !go.destroyed)
+				if (go.transform.parent == null && !go.keepOnLoad && !go.destroyed)
 					DestroyNow(go);
-			foreach (AsyncOperation op in loads) op.scene = -1;
 			loads.Clear();
 			int first = objects.Count;
 			building = true;
@@ -154,8 +159,10 @@ namespace UnityEngine
 			sceneCount++;
 		}
 
-		static void WakeObject(GameObject go)
+		/// <summary>Awake and OnEnable for the object's behaviours, and its sounds that play on awake.</summary>
+		internal static void WakeObject(GameObject go)
 		{
+			if (building) return;
 			foreach (Component c in go.components.ToArray())
 			{
 				if (c is MonoBehaviour) Wake((MonoBehaviour)c);
@@ -346,7 +353,7 @@ namespace UnityEngine
 		{
 			endPhase = atEndOfFrame;
 			foreach (Routine r in routines.ToArray())
-				if (!r.handle.done && routines.Contains(r) && Ready(r)) Step(r);
+				if (!r.handle.done && Ready(r)) Step(r);
 			endPhase = false;
 		}
 
