@@ -157,7 +157,7 @@ public static class EtceteraAndroid
 
 	public static void showCustomWebView(string url, bool disableTitle, bool disableBackButton)
 	{
-		Runtime.Say("Web view: " + url);
+		showWebView(url);
 	}
 
 	/// <summary>Copies the photo into persistentDataPath/Gallery; false when there is no such file.</summary>
