@@ -422,8 +422,8 @@ public class MainController : MonoBehaviour {
 			// restore them.
 			Destroy(topARElements);
 			
-			// These handlers are added on every entry into digital mode. SetNode and
-			// BackToMainMenu remove them, and CloseViewer adds them again.
+			// These handlers are added on every entry into digital mode. SetNode, BackToMainMenu
+			// and the return to AR remove them, and CloseViewer adds them again.
 			FingerGestures.OnDragMove += OnDrag;
 			FingerGestures.OnDragEnd += OnDragEnd;
 			
@@ -432,13 +432,17 @@ public class MainController : MonoBehaviour {
 		}
 		else
 		{
-			// The digital map is destroyed outright, so digital mode cannot be entered again in
-			// this scene.
-			Destroy(digitalMap);
+			digitalMap.SetActive(false);
 			
 			DigitalCamera.SetActive(false);
 			ARCamera.gameObject.SetActive(true);
 			imageTargets.SetActive(true);
+			laserBeam.SetActive(lasersOn);
+			
+			FingerGestures.OnDragMove -= OnDrag;
+			FingerGestures.OnDragEnd -= OnDragEnd;
+			FingerGestures.OnPinchMove -= OnPinch;
+			FingerGestures.OnPinchEnd -= OnPinchEnd;
 			
 			foreach(GameObject go in DigitalUIElements)
 				go.SetActive(false);
@@ -446,6 +450,7 @@ public class MainController : MonoBehaviour {
 			foreach(GameObject go in arUIElements)
 				go.SetActive(true);
 			
+			CheckPaused();
 		}
 		
 		Resources.UnloadUnusedAssets();
@@ -1231,7 +1236,7 @@ public class MainController : MonoBehaviour {
 		// unchanged.
 		if(isNodeVideo)
 		{
-			Handheld.PlayFullScreenMovie(ViewedObjectModelPivot.GetChild(0).GetComponentInChildren<VideoHandler>().path);
+			ViewedObjectModelPivot.GetChild(0).GetComponentInChildren<VideoHandler>().StartPlay();
 			return;
 		}
 		

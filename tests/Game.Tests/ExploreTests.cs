@@ -207,8 +207,8 @@ public class ExploreTests
 		h.Run("click BackButton");
 		Assert.False(h.Shown("TheViewer"));
 
-		h.Run("tap GrandCanyon", "wait 0.1", "click ZoomButton");
-		Assert.True(h.Printed("Movie: plays GrandCanyon full screen"));
+		h.Run("tap GrandCanyon", "wait 0.1", "click ZoomButton", "frames 1");
+		Assert.True(h.Printed("Movie: plays Video/GrandCanyon.m4v full screen"));
 		Assert.False(MainController.instance.isFullscreen);
 	}
 
@@ -390,13 +390,21 @@ public class ExploreTests
 	}
 
 	[Fact]
-	public void BackToARTheDigitalMapGoesAndTheARCameraTargetsAndInterfaceCome()
+	public void DigitalAndARSwitchBothWaysAsOftenAsAUserLikes()
 	{
-		Harness h = Explore(true).Run("key Q", "key W");
-		Assert.Throws<CommandError>(() => h.Find("DigitalMap"));
-		Assert.True(h.Shown("ARCamera") && h.Shown("ImageTargets") && h.Shown("ARControls") && h.Shown("Crosshair"));
-		Assert.False(h.Shown("DigitalCamera") || h.Shown("DigitalControls"));
-		Assert.Equal("ARCamera", Camera.main.name);
+		Harness h = Explore(true);
+		Transform cam = h.Find("DigitalCamera").transform;
+		for (int entry = 0; entry < 2; entry++)
+		{
+			h.Run("click DigitalButton", "drag 640 360 840 360");
+			Assert.True(h.Shown("DigitalMap") && h.Shown("DigitalControls"));
+			Assert.InRange(cam.position.x, -7f, -6f);
+			h.Run("click ResetCameraButton", "wait 0.6", "click ARButton");
+			Assert.False(h.Shown("DigitalMap") || h.Shown("DigitalCamera") || h.Shown("DigitalControls"));
+			Assert.True(h.Shown("ARCamera") && h.Shown("ImageTargets") && h.Shown("ARControls") && h.Shown("Crosshair"));
+			Assert.True(h.Shown("PauseScreen") && MainController.instance.laserBeam.activeSelf);
+			Assert.Equal("ARCamera", Camera.main.name);
+		}
 		h.NoErrors();
 	}
 }
