@@ -390,6 +390,11 @@ public class MainController : MonoBehaviour {
 	
 	private void DigitalOrAR()
 	{
+		FingerGestures.OnDragMove -= OnDrag;
+		FingerGestures.OnDragEnd -= OnDragEnd;
+		FingerGestures.OnPinchMove -= OnPinch;
+		FingerGestures.OnPinchEnd -= OnPinchEnd;
+		
 		if(digitalModeActive)
 		{
 			// Destroying the node renderers is permanent: they do not come back when the mode
@@ -422,8 +427,8 @@ public class MainController : MonoBehaviour {
 			// restore them.
 			Destroy(topARElements);
 			
-			// These handlers are added on every entry into digital mode. SetNode, BackToMainMenu
-			// and the return to AR remove them, and CloseViewer adds them again.
+			// These handlers are added on every entry into digital mode, and removed above on every
+			// switch. SetNode and BackToMainMenu remove them, and CloseViewer adds them again.
 			FingerGestures.OnDragMove += OnDrag;
 			FingerGestures.OnDragEnd += OnDragEnd;
 			
@@ -438,11 +443,6 @@ public class MainController : MonoBehaviour {
 			ARCamera.gameObject.SetActive(true);
 			imageTargets.SetActive(true);
 			laserBeam.SetActive(lasersOn);
-			
-			FingerGestures.OnDragMove -= OnDrag;
-			FingerGestures.OnDragEnd -= OnDragEnd;
-			FingerGestures.OnPinchMove -= OnPinch;
-			FingerGestures.OnPinchEnd -= OnPinchEnd;
 			
 			foreach(GameObject go in DigitalUIElements)
 				go.SetActive(false);
