@@ -162,7 +162,9 @@ public static partial class Scenes
 	static GameObject ChaseScreen(string name, GameObject root, string title, bool shown = false)
 	{
 		GameObject screen = Obj(name, root);
-		Scaled(Sprite("Backdrop", screen).gameObject, 1280f, 720f).transform.localPosition = new Vector3(0f, 0f, 20f);
+		GameObject backdrop = Scaled(Sprite("Backdrop", screen).gameObject, 1280f, 720f);
+		backdrop.transform.localPosition = new Vector3(0f, 0f, 20f);
+		Add<BoxCollider>(backdrop);
 		if (title != null) Label("Title", screen, title, 0f, 280f);
 		return shown ? screen : Hidden(screen);
 	}

@@ -201,7 +201,8 @@ public class ChaseTests
 			Assert.NotEqual("SouthPole", next.name);
 			Assert.DoesNotContain(next, seen);
 			seen.Add(next);
-			h.Run("tap " + next.name, "frames 2");
+			Controller.SelectNode(next);
+			h.Run("frames 2");
 			Assert.Equal(where[next.name], h.Text("PlaceLocation"));
 		}
 		Assert.Contains(seen, n => n.name == "OperaHouse");
@@ -225,6 +226,22 @@ public class ChaseTests
 		h.Run("tap DestinationHint", "frames 1");
 		Assert.True(h.Shown("FoundDestinationScreen"));
 		Assert.Equal(4, h.Lines.Count(l => l.Contains("plays LosingFuel")));
+		h.NoErrors();
+	}
+
+	[Fact]
+	public void TapsOnTheIntroAndFoundDestinationScreensDoNotReachTheMapBehind()
+	{
+		Harness h = Game(3, digital: true);
+		h.Run("tap EiffelTower", "frames 2");
+		Assert.False(h.Printed("SELECTNODE") || h.Printed("LosingFuel"));
+		Play(h);
+		h.Run("wait 2", "tap " + Destination, "frames 2");
+		Assert.True(h.Shown("FoundDestinationScreen"));
+		Node next = Controller.currentDestination;
+		h.Run("tap " + next.name, "frames 2");
+		Assert.Equal(next, Controller.currentDestination);
+		Assert.Single(h.Lines, l => l.Contains("plays RightPlace"));
 		h.NoErrors();
 	}
 
