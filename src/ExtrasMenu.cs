@@ -31,7 +31,7 @@ public class ExtrasMenu : MonoBehaviour {
 		
 		// A key never saved reads as 0.
 		ObjectsViewed.text = "" + PlayerPrefs.GetInt("ObjectsViewed");
-		PicturesTaken.text = "" + PlayerPrefs.GetInt("PicturesTaken");
+		PicturesTaken.text = "" + PlayerPrefs.GetInt("ssIndex");
 		
 		TotalQA.text = "" + PlayerPrefs.GetInt("TotalQA");
 		// Shows unique answers against the question count.

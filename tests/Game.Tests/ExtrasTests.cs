@@ -24,7 +24,7 @@ public class ExtrasTests
 	{
 		Harness h = new Harness("ExploreMode", beforeStart: () =>
 		{
-			foreach (var (key, value) in new[] { ("PicturesTaken", 2), ("TotalQA", 7), ("UniqueQA", 4), ("TotalGuesses", 9), ("QNACorrect", 3) })
+			foreach (var (key, value) in new[] { ("ssIndex", 2), ("TotalQA", 7), ("UniqueQA", 4), ("TotalGuesses", 9), ("QNACorrect", 3) })
 				PlayerPrefs.SetInt(key, value);
 		});
 		h.Run("click ExtrasButton", "wait 1");

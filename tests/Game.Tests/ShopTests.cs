@@ -87,7 +87,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void APictureIsCapturedWithoutTheInterfaceSavedByNumberAndShownInThePreview()
+	public void APictureIsCapturedWithoutTheInterfaceSavedByNumberShownInThePreviewAndCounted()
 	{
 		Harness h = CameraMode();
 		Camera ui = h.Get<Camera>("UICamera");
@@ -111,6 +111,9 @@ public class ShopTests
 		h.Run("click SaveLocalButton", "click ClosePictureButton", "wait 1.1");
 		Assert.False(h.Shown("SaveSuccessful"));
 		Assert.Equal(1200f, h.Find("PicturePanel").transform.localPosition.y);
+
+		h.Run("click TakePictureButton", "wait 1.1", "click ClosePictureButton", "wait 1.1", "click BackButton", "click BackButton", "click ExtrasButton");
+		Assert.Equal("2", h.Text("PicturesTaken"));
 		h.NoErrors();
 	}
 
