@@ -102,14 +102,14 @@ public class CaveMainController : MonoBehaviour
 	/// </summary>
 	void SendClick(int index, Vector2 fingerPos){
 		if(UICamera.mainCamera != null){
-			if(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), Mathf.Infinity)){
+			if(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(fingerPos), Mathf.Infinity)){
 				return;
 			}
 		}
 		
 		RaycastHit hit;
 		if(Camera.main!=null){
-			if(Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit)){
+			if(Physics.Raycast(Camera.main.ScreenPointToRay(fingerPos), out hit)){
 				hit.collider.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			}
 		}
@@ -428,8 +428,8 @@ public class CaveMainController : MonoBehaviour
 		loadedObject.transform.localPosition = Vector3.zero;
 		loadedObject.transform.localRotation = Quaternion.identity;
 		
-		// Handlers are added on each open and removed only in CaveCloseViewer or BackToMainMenu;
-		// opening twice without closing subscribes them twice.
+		// Handlers are added on each open of a model and removed in ToggleViewerPrefab,
+		// CaveCloseViewer or BackToMainMenu; opening twice without closing subscribes them twice.
 		if(!isNodeVideo){
 			dragPinchNotification.SetActive(true);
 			FingerGestures.OnDragMove += SpinViewerPreview;
@@ -503,7 +503,10 @@ public class CaveMainController : MonoBehaviour
 			ToggleFullScreenOff();
 		}
 		
+		// Detached before Destroy, which waits for frame end, so the new content is child 0 when
+		// fullscreen is restored.
 		GameObject loadedObject = ViewedObjectModelPivot.GetChild(0).gameObject;
+		loadedObject.transform.parent = null;
 		GameObject.Destroy(loadedObject.gameObject);
 		
 		ViewedObjectModelPivot.localRotation = Quaternion.identity;
@@ -512,6 +515,10 @@ public class CaveMainController : MonoBehaviour
 			loadedObject = Instantiate(VideoObjectTemplate) as GameObject;
 			loadedObject.GetComponent<VideoHandler>().path = activeNodeData.mVideoPath;
 			modelFingerAnimation.SetActive(false);
+			FingerGestures.OnDragMove -= SpinViewerPreview;
+			FingerGestures.OnDragBegin -= StartFingerDrag;
+			FingerGestures.OnDragEnd -= EndFingerDrag;
+			FingerGestures.OnPinchMove -= PinchViewerPreview;
 		}
 		else
 		{
@@ -519,6 +526,10 @@ public class CaveMainController : MonoBehaviour
 			if(!fingerAnimationShown){
 				modelFingerAnimation.SetActive(true);
 			}
+			FingerGestures.OnDragMove += SpinViewerPreview;
+			FingerGestures.OnDragBegin += StartFingerDrag;
+			FingerGestures.OnDragEnd += EndFingerDrag;
+			FingerGestures.OnPinchMove += PinchViewerPreview;
 		}
 		
 		loadedObject.transform.parent = ViewedObjectModelPivot;
@@ -572,6 +583,7 @@ public class CaveMainController : MonoBehaviour
 		FingerGestures.OnDragEnd -= EndFingerDrag;
 		FingerGestures.OnPinchMove -= PinchViewerPreview;
 		FingerGestures.OnTap -= TapViewerPreview;
+		FingerGestures.OnFingerDown -= SendClick;
 		
 		Application.LoadLevel("mainQ");
 	}

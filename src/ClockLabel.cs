@@ -12,9 +12,12 @@ public class ClockLabel : MonoBehaviour {
 	void Start () {
 		myLabel = gameObject.GetComponent<UILabel>();
 		int hour = System.DateTime.Now.Hour;
-		// Hour 0 stays 0 and 12 stays 12; only 13..23 are reduced.
+		// 13..23 are reduced by 12 and hour 0 shows as 12.
 		if(hour>12){
 			hour-=12;
+		}
+		else if(hour==0){
+			hour=12;
 		}
 		string timeStr = ""+hour+":"+System.DateTime.Now.Minute;
 		myLabel.text = timeStr;
@@ -24,6 +27,9 @@ public class ClockLabel : MonoBehaviour {
 		int hour = System.DateTime.Now.Hour;
 		if(hour>12){
 			hour-=12;
+		}
+		else if(hour==0){
+			hour=12;
 		}
 		string timeStr = string.Empty;
 		if(blinkTimer>0){

@@ -583,9 +583,10 @@ public class GameController : MonoBehaviour
 		
 		progressionPercentage = 1 - (flightTimer / totalFlightTime);
 		
-		// The rotation is computed against the previous frame's position, so this must run before
-		// cachePosition is overwritten.
-		airplaneObject.transform.rotation = Quaternion.LookRotation(cachePosition - airplaneObject.transform.localPosition);
+		// The rotation faces from the previous frame's position, so this must run before
+		// cachePosition is overwritten; a plane that has not moved keeps its rotation.
+		if(airplaneObject.transform.localPosition != cachePosition)
+			airplaneObject.transform.rotation = Quaternion.LookRotation(airplaneObject.transform.localPosition - cachePosition);
 		cachePosition = airplaneObject.transform.localPosition;
 		
 		if(progressionPercentage < 1)
@@ -841,7 +842,7 @@ public class GameController : MonoBehaviour
 		else if(_node.mNodeData.mLocation == NodeData.Location.AtlanticOcean)
 			return "Atlantic Ocean";
 		else if(_node.mNodeData.mLocation == NodeData.Location.Australia)
-			return "Austrailia";
+			return "Australia";
 		else if(_node.mNodeData.mLocation == NodeData.Location.Europe)
 			return "Europe";
 		else if(_node.mNodeData.mLocation == NodeData.Location.IndianOcean)
@@ -1044,7 +1045,7 @@ public class GameController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Demo sheets join the tracker list without updating the pause screen.
+	/// Demo sheets join the tracker list and update the pause screen.
 	/// </summary>
 	public void TrackingDemoSheetFound(GameObject foundTracker)
 	{
@@ -1053,6 +1054,7 @@ public class GameController : MonoBehaviour
 		{
 			knownTrackers.Add(foundTracker);
 		}
+		CheckPaused();
 	}
 	
 	public void TrackingDemoSheetLost(GameObject lostTracker)

@@ -17,6 +17,6 @@ public class GameReticleArrow : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		spinningCircle.Rotate (transform.up*Time.deltaTime*spinSpeed, Space.Self);
+		spinningCircle.Rotate (transform.up, Time.deltaTime*spinSpeed, Space.World);
 	}
 }

@@ -137,6 +137,8 @@ public class GyroCameraController : MonoBehaviour
 
 		FingerGestures.OnFingerMove -= CheckFingerMove;
 		FingerGestures.OnFingerUp -= CheckFingerUp;
+		// Removed first: the pad may already hold it, when EnableGyro follows a lifted finger.
+		FingerGestures.OnFingerDown -= CheckFingerDown;
 		FingerGestures.OnFingerDown += CheckFingerDown;
 	}
 

@@ -33,7 +33,6 @@ public class GyroController1 : MonoBehaviour
 	//lets user set initial anchor rotation, to be used when calibrating figiure
 	void SetAnchor()
 	{
-		// Inverts the raw attitude, not the GetRot result.
-		anchorRotation = Quaternion.Inverse (Input.gyro.attitude);   //sets anchor as the inverse of gyro, so therfore object will match with user.
+		anchorRotation = Quaternion.Inverse (GetRot());   //sets anchor as the inverse of gyro, so therfore object will match with user.
 	}
 }

@@ -634,7 +634,7 @@ public class LevelSelectScene : MonoBehaviour {
             }
 
             stopRating = false;
-            StartCoroutine(SetRating());
+            StartCoroutine("SetRating");
             Debug.LogWarning(_pageNum);
         }
         else if (_pageType == JournalState.CluesPage)

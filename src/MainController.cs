@@ -240,6 +240,7 @@ public class MainController : MonoBehaviour {
 			{
 				knownTrackers.Add(foundTracker);
 			}
+			instance.CheckPaused();
 		}
 	}
 	
@@ -1422,9 +1423,7 @@ public class MainController : MonoBehaviour {
 			Destroy(go_child.gameObject);
 		}
 		
-		// Reads isNodeVideo before it is updated for the new node, so the rotation depends on the
-		// previous node's type.
-		ViewedObjectModelPivot.rotation = ( isNodeVideo ? Quaternion.identity : Quaternion.Euler(330, 0, 0) );
+		ViewedObjectModelPivot.rotation = ( node.mNodeData.isVideo ? Quaternion.identity : Quaternion.Euler(330, 0, 0) );
 		
 		isNodeVideo = node.mNodeData.isVideo;
 		
@@ -1526,7 +1525,10 @@ public class MainController : MonoBehaviour {
 		
 		if(wasFullScreen) { ToggleFullScreenOff(); }
 		
+		// Detached before Destroy, which waits for the end of the frame, so that the new content
+		// is child 0 when fullscreen is restored.
 		GameObject go_child = ViewedObjectModelPivot.GetChild(0).gameObject;
+		go_child.transform.parent = null;
 		Destroy(go_child.gameObject);
 		
 		ViewedObjectModelPivot.localRotation = Quaternion.identity;
@@ -1536,12 +1538,20 @@ public class MainController : MonoBehaviour {
 			go_child = (GameObject)Instantiate(VideoObjectTemplate);
 			go_child.GetComponent<VideoHandler>().path = activeNodeData.mVideoPath;
 			modelFingerAnimation.SetActive(false);
+			FingerGestures.OnDragMove -= SpinViewerPreview;
+			FingerGestures.OnDragBegin -= StartFingerDrag;
+			FingerGestures.OnDragEnd -= EndFingerDrag;
+			FingerGestures.OnPinchMove -= PinchViewerPreview;
 		}
 		else
 		{
 			go_child = (GameObject)Instantiate((GameObject)Resources.Load(activeNodeData.mModelViewerPrefabName, typeof(GameObject)));
 			if(!fingerAnimationShown)
 				modelFingerAnimation.SetActive(true);
+			FingerGestures.OnDragMove += SpinViewerPreview;
+			FingerGestures.OnDragBegin += StartFingerDrag;
+			FingerGestures.OnDragEnd += EndFingerDrag;
+			FingerGestures.OnPinchMove += PinchViewerPreview;
 		}
 		
 		go_child.transform.parent = ViewedObjectModelPivot;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 
 // Animation Helper Class
 
@@ -15,7 +16,8 @@ public class NgAnimation
 		int	i	= 0;
 		AnimationClip []arrClip = new AnimationClip[ tarAnimation.GetClipCount() - tarIndex - 1];
 		
-		foreach( AnimationState tarClip in tarAnimation )
+		// Walks a copy, since each removal shifts the states that follow.
+		foreach( AnimationState tarClip in tarAnimation.Cast<AnimationState>().ToArray() )
 		{
 			if(tarIndex == i)
 				tarAnimation.RemoveClip(tarClip.clip);

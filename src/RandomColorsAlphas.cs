@@ -11,7 +11,8 @@ public class RandomColorsAlphas : MonoBehaviour {
 	float nextTime = 0.5f;
 	
 	void Start () {
-		colorFrom = colors[0];
+		// Set as the target, which RandomizeStuff moves into colorFrom.
+		colorTo = colors[0];
 		RandomizeStuff();
 	}
 	

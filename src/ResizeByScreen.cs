@@ -53,6 +53,11 @@ public class ResizeByScreen : MonoBehaviour {
                 ResizeMe ();
                 return;
             }
+        } else if (scaleHeightByWidth) {
+            if (transform.localScale.z != Screen.width * scaleFactor * percentWidth - widthPadding) {
+                ResizeMe ();
+                return;
+            }
         }
     }
 

@@ -28,6 +28,7 @@ public class RocketController : MonoBehaviour {
 				collider.enabled = false;
 				// Stopping by name works only because the coroutine was started by string.
 				StopCoroutine("StartSimulation");
+				isGoing = false;
 				theShip.SetActive(false);
 				theButton.SetActive(false);
 				countDown.SetActive(false);	

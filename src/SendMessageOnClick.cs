@@ -7,8 +7,8 @@ public class SendMessageOnClick : MonoBehaviour {
 	
 	private void Update()
 	{
-		// GetKey fires every frame while Escape is held, so the message can be sent repeatedly.
-		if (TriggerOnEscape && Input.GetKey(KeyCode.Escape)) {
+		// GetKeyDown fires once per press, so holding Escape sends the message once.
+		if (TriggerOnEscape && Input.GetKeyDown(KeyCode.Escape)) {
 			OnClick();
 		}
 	}

@@ -51,12 +51,17 @@ public class UnlockPopup : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		// Polled every frame because the counter is written elsewhere. The equality test means
+		// Polled every frame because the counters are written elsewhere. The equality test means
 		// each threshold fires once as the count passes it.
 		if (knownUnlocks != PlayerPrefs.GetInt("ObjectsViewed") )
 		{
 			knownUnlocks = PlayerPrefs.GetInt("ObjectsViewed");
 			CheckUnlockViews();
+		}
+		if (knownAnswers != PlayerPrefs.GetInt("QNACorrect") )
+		{
+			knownAnswers = PlayerPrefs.GetInt("QNACorrect");
+			CheckUnlockAnswers();
 		}
 	}
 	

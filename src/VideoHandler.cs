@@ -80,6 +80,7 @@ public class VideoHandler : MonoBehaviour {
         while (!www.isDone) {
             if (Time.realtimeSinceStartup - startTime > 5f) {
                 Debug.Log ("timed out");
+                www.Dispose ();
                 yield break;
             }
             yield return null;
@@ -87,5 +88,6 @@ public class VideoHandler : MonoBehaviour {
         // Path is changed before the write, so playback uses the copied file.
         path = newPath;
         File.WriteAllBytes (newPath, www.bytes);
+        www.Dispose ();
     }
 }

@@ -19,7 +19,7 @@ public class ViewerPicture : MonoBehaviour {
 	void OnEnable ()
 	{
 		// Remembered so OnDisable turns CaveCamera back on only if it was on before.
-		CaveCameraUsed = CaveCamera.enabled;
+		CaveCameraUsed = CaveCamera && CaveCamera.enabled;
 		if ( CaveCamera )
 		        { CaveCamera.enabled = false; }
 		SetChild();

@@ -295,7 +295,8 @@ namespace UnityEngine
 
 		public void RemoveClip(AnimationClip clip) { states.RemoveAll(s => s.clip == (object)clip); }
 
-		public IEnumerator GetEnumerator() { return states.ToList().GetEnumerator(); }
+		/// <summary>Walks the states by index as they stand, as the engine does: a state removed on the way shifts the rest.</summary>
+		public IEnumerator GetEnumerator() { for (int i = 0; i < states.Count; i++) yield return states[i]; }
 
 		public bool Play() { return Play(states.Count > 0 ? states[0].name : name); }
 

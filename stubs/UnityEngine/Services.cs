@@ -284,6 +284,9 @@ namespace UnityEngine
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public byte[] bytes { get { return isDone ? data : null; } }
 
+		/// <summary>Nothing is held open here: the file was read whole.</summary>
+		public void Dispose() { }
+
 		public void LoadImageIntoTexture(Texture2D tex)
 		{
 			if (bytes == null) return;

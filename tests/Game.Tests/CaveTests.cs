@@ -105,6 +105,11 @@ public class CaveTests
 		Assert.False(h.Shown("DragPinchNotification"));
 		h.Run("tap 320 360", "wait 0.2");
 		Assert.True(h.Printed("Movie: plays Video/colosseum.m4v"));
+		h.Run("click ModelToggleButton", "wait 1");
+		Transform model = h.Find("ModelPivot").transform.GetChild(0);
+		Quaternion still = model.rotation;
+		h.Run("drag 300 360 420 360");
+		Assert.NotEqual(still, model.rotation);
 		h.NoErrors();
 	}
 
@@ -233,7 +238,7 @@ public class CaveTests
 		h.Run("wait 1");
 		Assert.Equal(turned, globe.rotation);
 		h.Run("key Escape", "frames 1");
-		Assert.NotEqual(turned, globe.rotation);
+		Assert.True(Quaternion.Angle(Quaternion.identity, globe.rotation) < 0.01f);
 		h.NoErrors();
 	}
 

@@ -191,7 +191,7 @@ public class ChaseTests
 	{
 		Dictionary<string, string> where = new Dictionary<string, string> { { "StatueOfLiberty", "North America" },
 			{ "MachuPicchu", "South America" }, { "EiffelTower", "Europe" }, { "Pyramids", "Africa" }, { "GreatWall", "Asia" },
-			{ "OperaHouse", "Austrailia" }, { "Galapagos", "East Pacific Ocean" } };
+			{ "OperaHouse", "Australia" }, { "Galapagos", "East Pacific Ocean" } };
 		Harness h = Game(6, digital: true);
 		List<Node> seen = new List<Node>();
 		for (int round = 0; round < 6; round++)
@@ -326,7 +326,7 @@ public class ChaseTests
 	}
 
 	[Fact]
-	public void LosingEverySheetPausesAndThePauseScreenSwitchesItsPages()
+	public void LosingEverySheetPausesTheDemoSheetGoesOnAndThePauseScreenSwitchesItsPages()
 	{
 		Harness h = Game(0);
 		h.Run("track MainMap", "track MapPieceWest", "lose MainMap");
@@ -337,6 +337,8 @@ public class ChaseTests
 		Assert.True(h.Shown("DemoImage") && h.Shown("DemoText") && !h.Shown("PuzzleImage") && !h.Shown("PuzzleText"));
 		h.Run("click PuzzleButton");
 		Assert.True(h.Shown("PuzzleImage") && h.Shown("PuzzleText") && !h.Shown("DemoImage"));
+		h.Run("track DemoSheet");
+		Assert.False(h.Shown("PauseScreen"));
 		h.NoErrors();
 	}
 }

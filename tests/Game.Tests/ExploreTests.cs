@@ -50,7 +50,7 @@ public class ExploreTests
 		Assert.True(MainController.isTrackingDemo);
 		Assert.False(IAPHandler._AllUnlocked);
 		Assert.False(h.Shown("UnlockedPrompt"));
-		Assert.True(h.Shown("PauseScreen"));
+		Assert.False(h.Shown("PauseScreen"));
 		Assert.Equal(-1280f, Local(h, "LeftButtons").x);
 		h.Run("tap Pyramids", "wait 0.1");
 		Assert.True(h.Shown("TheViewer"));
@@ -227,6 +227,9 @@ public class ExploreTests
 		Assert.True(h.Shown("EiffelTower(Clone)"));
 		Assert.False(MainController.instance.isNodeVideo);
 		Assert.Equal(-75f, Local(h, "ModelToggle/Content/Slider").x);
+
+		h.Run("click BackButton", "tap GrandCanyon", "wait 0.1", "click ModelToggle", "wait 1.2", "drag 300 360 500 360");
+		Assert.NotEqual(Quaternion.identity, h.Find("GrandCanyon(Clone)").transform.localRotation);
 	}
 
 	[Fact]

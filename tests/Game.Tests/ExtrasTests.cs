@@ -52,6 +52,11 @@ public class ExtrasTests
 			h.Run("click DismissButton", "wait 1", "click BackButton");
 			Assert.Equal(-1200f, Y(h, "UnlockPopup"));
 		}
+		PlayerPrefs.SetInt("QNACorrect", 5);
+		h.Run("wait 1.1");
+		Assert.Equal("SOLAR SYSTEM", h.Text("IconLabel"));
+		Assert.Equal(0f, Y(h, "UnlockPopup"));
+		h.Run("click DismissButton", "wait 1");
 		Assert.True(h.Printed("Animation: ExtrasButton plays Wiggle"));
 		Assert.Equal(new Color(1f, 0.85f, 0.3f, 1f), h.Get<UISprite>("Glow").color);
 		h.Run("click ExtrasButton");
@@ -100,6 +105,8 @@ public class ExtrasTests
 		MainController.instance.MapMode = MainController.MapModeVersions.Explore;
 		h.Run("frames 1");
 		Assert.True(Clickable(h, "LaunchButton") && h.Shown("LaunchSign") && Clickable(h, "SST"));
+		h.Run("tap LaunchButton");
+		Assert.Equal("!!!", h.Text("Countdown"));
 		PlayerPrefs.SetInt("ObjectsViewed", 2);
 		h.Run("click ExtrasButton");
 		Assert.Equal("2 / 3", h.Text("RocketShipUnlock/Count"));
