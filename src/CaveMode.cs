@@ -63,9 +63,9 @@ public class CaveMode : MonoBehaviour {
 	}
 
 	void TransSliderChange(float val) {
-		Color aciveColor = theSphere.material.color;
-		aciveColor.a = val;
-		theSphere.material.color = aciveColor;
+		Color activeColor = theSphere.material.color;
+		activeColor.a = val;
+		theSphere.material.color = activeColor;
 	}
 	
 	/// <summary>

@@ -6,16 +6,16 @@ public static class Extensions {
 		c.a = a;
 		return c;
 	}
-	public static Color WithRed(this Color c, float a) {
-		c.r = a;
+	public static Color WithRed(this Color c, float r) {
+		c.r = r;
 		return c;
 	}
-	public static Color WithGreen(this Color c, float a) {
-		c.g = a;
+	public static Color WithGreen(this Color c, float g) {
+		c.g = g;
 		return c;
 	}
-	public static Color WithBlue(this Color c, float a) {
-		c.b = a;
+	public static Color WithBlue(this Color c, float b) {
+		c.b = b;
 		return c;
 	}
 	
@@ -32,9 +32,9 @@ public static class Extensions {
 		return v;
 	}
 	
-	public static bool HasString(this string[] s, string ss){
-		foreach(string as1 in s){
-			if (as1 == ss){
+	public static bool HasString(this string[] s, string value){
+		foreach(string item in s){
+			if (item == value){
 				return true;
 			}
 		}
@@ -44,12 +44,12 @@ public static class Extensions {
 	/// <summary>
 	/// Sets the layer on the object and every descendant depth-first.
 	/// </summary>
-	public static void SetLayerRecursively(this GameObject go, int _int){
-		go.layer = _int;
+	public static void SetLayerRecursively(this GameObject go, int layer){
+		go.layer = layer;
 		foreach(Transform child in go.transform)
         {
 			
-            child.gameObject.SetLayerRecursively(_int);
+            child.gameObject.SetLayerRecursively(layer);
         }
 	}
 	

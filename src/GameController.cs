@@ -104,7 +104,7 @@ public class GameController : MonoBehaviour
 	
 	GameObject currentLaserTarget;
 	
-	bool notFirstRound = true;
+	bool isFirstRound = true;
 	
 	[HideInInspector]
 	public bool nodeSelected = false;
@@ -719,7 +719,7 @@ public class GameController : MonoBehaviour
 		airplaneObject.transform.position = lastDestination.transform.position;
 		
 		//Reset last destination when in new round
-		if(!notFirstRound)
+		if(!isFirstRound)
 			lastDestination = currentDestination;
 		
 		currentDestination = allNodes[UnityEngine.Random.Range(0, allNodes.Length)];
@@ -753,7 +753,7 @@ public class GameController : MonoBehaviour
 		
 		phoneObject.NewClue(currentDestination);
 		
-		notFirstRound = false;
+		isFirstRound = false;
 		
 		ResetCamera();
 	}

@@ -186,13 +186,13 @@ public class GameFoundDestinationScreen : MonoBehaviour
 		// Drains the needle and fills the bar at the same rate. The loop ends when the bar reaches
 		// transferPercentage, so the bar stops exactly at the capture chance. Example: 0.4 at
 		// speed 0.1 takes about 3.5 s from the 0.05 start.
-		float tempFloat = transferPercentage;
+		float needleValue = transferPercentage;
 		float fillFloat = 0.05f;
-		while (tempFloat > 0 && fillFloat < transferPercentage)
+		while (needleValue > 0 && fillFloat < transferPercentage)
 		{
 			// Transfer capture percentage
-			tempFloat -= Time.deltaTime * transferSpeed;
-			needlePivot.localRotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Lerp(50, - 50, tempFloat)));
+			needleValue -= Time.deltaTime * transferSpeed;
+			needlePivot.localRotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Lerp(50, - 50, needleValue)));
 
 			// Transfer user catch percentage
 			fillFloat += Time.deltaTime * transferSpeed;

@@ -18,7 +18,7 @@ public class GyroController : MonoBehaviour {
     private Quaternion baseOrientation = Quaternion.Euler(90, 0, 0);
     private Quaternion baseOrientationRotationFix = Quaternion.identity;
 
-    private Quaternion referanceRotation = Quaternion.identity;
+    private Quaternion referenceRotation = Quaternion.identity;
 
     protected void OnEnable()
     {
@@ -31,7 +31,7 @@ public class GyroController : MonoBehaviour {
     {
         // A 0.35 per-frame slerp smooths sensor noise. The target is the attitude in the reference
         // frame, turned by the camera's yaw base.
-        transform.localRotation = Quaternion.Slerp(transform.localRotation, cameraBase * (ConvertRotation(referanceRotation * Input.gyro.attitude) * Quaternion.identity), 0.35f);
+        transform.localRotation = Quaternion.Slerp(transform.localRotation, cameraBase * (ConvertRotation(referenceRotation * Input.gyro.attitude) * Quaternion.identity), 0.35f);
     }
 
     /// <summary>
@@ -114,7 +114,7 @@ public class GyroController : MonoBehaviour {
         yield return null;
 		// The pivot first cancels the current attitude, then is levelled by looking at a point at
 		// its own height, so only yaw remains.
-		CameraPivot.transform.localRotation = Quaternion.Inverse(ConvertRotation(referanceRotation * Input.gyro.attitude));
+		CameraPivot.transform.localRotation = Quaternion.Inverse(ConvertRotation(referenceRotation * Input.gyro.attitude));
         Vector3 lookPoint = CameraPivot.transform.position + CameraPivot.transform.forward;
         lookPoint.y = CameraPivot.transform.position.y;
         CameraPivot.transform.LookAt(lookPoint);
@@ -131,6 +131,6 @@ public class GyroController : MonoBehaviour {
     private void RecalculateReferenceRotation()
     {
         // Undoes the base orientation and calibration before Update applies the attitude.
-        referanceRotation = Quaternion.Inverse(baseOrientation) * Quaternion.Inverse(calibration);
+        referenceRotation = Quaternion.Inverse(baseOrientation) * Quaternion.Inverse(calibration);
     }
 }

@@ -72,7 +72,7 @@ public class LevelSelectScene : MonoBehaviour {
     public int currentMissionPage;
     private JournalState pageType = JournalState.Cover;
     public GameObject tableOfContentsButton;
-    private int promptNextMission;
+    private int nextMission;
     private bool cancelSwipe = false;
     public GameObject[] blockSwipePinchMenus;
 
@@ -106,13 +106,13 @@ public class LevelSelectScene : MonoBehaviour {
 
         // Captured before any zoom or pan so ResetCameraCoroutine can always return to the journal
         // view.
-        digitalCameraStartingPos = cameraPosJournal.position;
+        cameraStartingPos = cameraPosJournal.position;
         // A positive value makes the scene open straight onto that mission page; zero means a
         // normal start from the cover.
-        promptNextMission = PlayerPrefs.GetInt("NextJournalMission", 0);
-        if (promptNextMission > 0)
+        nextMission = PlayerPrefs.GetInt("NextJournalMission", 0);
+        if (nextMission > 0)
         {
-            Debug.Log(promptNextMission);
+            Debug.Log(nextMission);
             StartCoroutine("StartFlipToMission");
         }
     }
@@ -139,11 +139,11 @@ public class LevelSelectScene : MonoBehaviour {
 
         yield return new WaitForSeconds(1f);
         // Values above 9 fall back to the first mission page.
-        if (promptNextMission > 9)
+        if (nextMission > 9)
         {
-            promptNextMission = 0;
+            nextMission = 0;
         }
-        yield return StartCoroutine(FlipToPage(JournalState.MissionPage, promptNextMission));
+        yield return StartCoroutine(FlipToPage(JournalState.MissionPage, nextMission));
         // Cleared only after the flip so a later visit starts from the cover again.
         PlayerPrefs.SetInt("NextJournalMission", 0);
         PlayerPrefs.Save();
@@ -762,11 +762,11 @@ public class LevelSelectScene : MonoBehaviour {
         StartCoroutine("ResetCameraCoroutine");
     }
 
-    private Vector3 digitalCameraStartingPos;
+    private Vector3 cameraStartingPos;
     private IEnumerator ResetCameraCoroutine()
     {
         isResetting = true;
-        iTween.MoveTo(sceneCam.gameObject, digitalCameraStartingPos, 0.5f);
+        iTween.MoveTo(sceneCam.gameObject, cameraStartingPos, 0.5f);
         float cachedTime = Time.time;
         float currentFOV = sceneCam.fieldOfView;
         // Over 0.5 seconds the field of view eases back to 60 and snaps once it reaches 59.5, so

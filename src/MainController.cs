@@ -704,8 +704,8 @@ public class MainController : MonoBehaviour {
 		else
 		{
 			GameObject chosenTracker = null;
-			Dictionary<float, GameObject> chosenTrackerDictionary = new Dictionary<float, GameObject>();
-			List<float> chosenTrackerList = new List<float>();
+			Dictionary<float, GameObject> trackerByAngle = new Dictionary<float, GameObject>();
+			List<float> trackerAngles = new List<float>();
 			foreach(GameObject tracker in knownTrackers)
 			{
 				// A tracker named Map_Full short-circuits the choice. This string must match the
@@ -716,8 +716,8 @@ public class MainController : MonoBehaviour {
 				float trackerAngle = Vector3.Angle(Nodes.transform.up, tracker.transform.up);
 				// Keyed by angle, so two trackers at exactly the same angle share one entry and
 				// the later one wins. The list still holds both values.
-				chosenTrackerDictionary[trackerAngle] = tracker;
-				chosenTrackerList.Add(trackerAngle);
+				trackerByAngle[trackerAngle] = tracker;
+				trackerAngles.Add(trackerAngle);
 			}
 			
 			// The choice is recomputed at most once every 3 seconds. In between the cached
@@ -728,18 +728,18 @@ public class MainController : MonoBehaviour {
 			{
 				trackerAdjustCooldown = 3;
 			
-				chosenTrackerList.Sort();
+				trackerAngles.Sort();
 				
 				// Trims one value from each end per pass until at most three angles remain, then
 				// takes the middle one. For angles 5,10,20,40,80 the first pass drops 5 and 80,
 				// leaving 10,20,40, and 20 is chosen. With exactly two trackers no trimming
 				// happens and index 1 is the larger angle.
-				while(chosenTrackerList.Count > 3)
+				while(trackerAngles.Count > 3)
 				{
-					chosenTrackerList.RemoveAt(0);
-					chosenTrackerList.RemoveAt(chosenTrackerList.Count - 1);
+					trackerAngles.RemoveAt(0);
+					trackerAngles.RemoveAt(trackerAngles.Count - 1);
 				}
-				chosenTracker = chosenTrackerDictionary[chosenTrackerList[1]];
+				chosenTracker = trackerByAngle[trackerAngles[1]];
 			
 				lastTracker = chosenTracker;
 				
@@ -1495,10 +1495,10 @@ public class MainController : MonoBehaviour {
 		
 		// With no fun fact there is nothing for the side panel to show, so the viewer opens in
 		// fullscreen and the button is hidden.
-		bool showFunButton = (activeNodeData.funFact != string.Empty);
-		ViewerFullScreenButton.SetActive(showFunButton);
+		bool hasFunFact = (activeNodeData.funFact != string.Empty);
+		ViewerFullScreenButton.SetActive(hasFunFact);
 		
-		if(!showFunButton)
+		if(!hasFunFact)
 			ToggleFullScreenOn();
 		
 		SetData();

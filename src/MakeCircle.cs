@@ -64,19 +64,19 @@ public class MakeCircle : MonoBehaviour {
 		
 		for (int i = 0; i < orderedByName.Count; i++) 
 		{
-			// angle runs from 0 up to (n-1)/n and never reaches 1, so the last child does not
+			// fraction runs from 0 up to (n-1)/n and never reaches 1, so the last child does not
 			// overlap the first; with 4 children it is 0, 0.25, 0.5, 0.75.
-			float angle = (float)i/(float)orderedByName.Count;
+			float fraction = (float)i/(float)orderedByName.Count;
 			float fade = 1;
 			
 			Debug.Log(fade);
 			
-			float x = fade * girth * Mathf.Sin(2 *Mathf.PI * angle * loops);
-			float z = fade * girth * Mathf.Cos(2 *Mathf.PI * angle * loops);
+			float x = fade * girth * Mathf.Sin(2 *Mathf.PI * fraction * loops);
+			float z = fade * girth * Mathf.Cos(2 *Mathf.PI * fraction * loops);
 			
 			// Height is centred on the parent: with height 5 the y values run from -2.5 up to just
 			// under 2.5.
-			float y = height * (angle - 0.5f);
+			float y = height * (fraction - 0.5f);
 			orderedByName[i].localPosition = new Vector3(x, y, z);
 		}
 		

@@ -29,11 +29,11 @@ public class MatchScaleToX : MonoBehaviour {
 				
 		if(transform.parent.localScale.x > 1.1f)
 		{
-			float halfWindow = (1.0f * Screen.width) / (1.0f * Screen.height);
+			float aspect = (1.0f * Screen.width) / (1.0f * Screen.height);
 	
 			// Interpolates between the 16:9 and 4:3 sizes by aspect. At 16:9 it gives 0.52, at 4:3
 			// 0.66; wider or narrower screens extrapolate past these.
-			fRange = size169 + (f169 - halfWindow)/(f169 - f43) * (size43 - size169);
+			fRange = size169 + (f169 - aspect)/(f169 - f43) * (size43 - size169);
 			
 			mResize.percentWidth = fRange;
 		}

@@ -84,10 +84,10 @@ public class PlaneTrail : MonoBehaviour
 	{
 		// Samples run from 0 to percTime*(iterations-1)/iterations, so the trail covers only the
 		// flown part; percTime 0.5 puts the last point at 0.48.
-		float reTime = percTime/iterations;
+		float timeStep = percTime/iterations;
 		for(int i = 0; i < iterations; i ++)
 		{
-			planeTrail.SetPosition(i, PointAtTime(i*reTime));
+			planeTrail.SetPosition(i, PointAtTime(i*timeStep));
 		}
 		// Tiling grows with progress so texture density stays even; percTime 0.5 gives 12.5
 		// repeats.

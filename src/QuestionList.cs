@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 public class QuestionList {
 
-	private static Queue<string> last10Asked = new Queue <string> ();
+	private static Queue<string> recentlyAsked = new Queue <string> ();
 	private static int UniqueInARow = 15;
 
 	/// <summary>
@@ -153,16 +153,16 @@ public class QuestionList {
 		question = PlanetQuestions [random];
 
 		// Queue lookup compares whole strings, so a repeat is detected by text, not index.
-		if (last10Asked.Contains(question)) {
+		if (recentlyAsked.Contains(question)) {
 			return GetQuestion(i + 1);
 		}
 
 		// Enqueue happens before the size check, so after each call the queue keeps at most
 		// UniqueInARow - 1 entries (14). With the 15 demo questions, one is always still free to
 		// pick.
-		last10Asked.Enqueue (question);
-		if (last10Asked.Count >= UniqueInARow) {
-			last10Asked.Dequeue ();
+		recentlyAsked.Enqueue (question);
+		if (recentlyAsked.Count >= UniqueInARow) {
+			recentlyAsked.Dequeue ();
 		} 
 		Debug.Log ("ITERATIONS: " + i);
 

@@ -19,13 +19,13 @@ public class RandomlyActivateOneOnEnable : MonoBehaviour {
         foreach (GameObject g in objectsToRandomize) {
             g.SetActive (false);
         }
-        GameObject nextGame = objectsToRandomize [Random.Range (0, objectsToRandomize.Length)];
+        GameObject nextObject = objectsToRandomize [Random.Range (0, objectsToRandomize.Length)];
         // The length check stops an endless loop when only one object exists.
-        while (nextGame == lastObject && objectsToRandomize.Length > 1) {
-            nextGame = objectsToRandomize [Random.Range (0, objectsToRandomize.Length)];
+        while (nextObject == lastObject && objectsToRandomize.Length > 1) {
+            nextObject = objectsToRandomize [Random.Range (0, objectsToRandomize.Length)];
         }
 
-        nextGame.SetActive (true);
-        lastObject = nextGame;
+        nextObject.SetActive (true);
+        lastObject = nextObject;
     }
 }

@@ -6,7 +6,7 @@ public class RenderQueue : MonoBehaviour {
     public bool refresh;
 
     /// <summary>
-    /// Comment budget.
+    /// Caches the renderer.
     /// </summary>
     void Awake () {
         rend = GetComponent<Renderer> ();
@@ -16,7 +16,7 @@ public class RenderQueue : MonoBehaviour {
     /// <summary>
     /// A missing renderer is looked up again and the queue is applied on the next refresh frame.
     /// </summary>
-    void up () {
+    void ApplyRenderQueue () {
         if (rend == null) {
             Awake ();
             return;
@@ -34,7 +34,7 @@ public class RenderQueue : MonoBehaviour {
 
     void Update () {
         if (refresh) {
-            up ();
+            ApplyRenderQueue ();
         }
     }
 }

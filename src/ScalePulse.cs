@@ -10,9 +10,9 @@ public class ScalePulse : MonoBehaviour {
 	void Update () {
 		// shift is kept in 0..1; it offsets the phase by 2*shift seconds before scaling by speed.
 		shift = Mathf.Clamp01(shift);
-		// time oscillates in 0..1; with the defaults the scale runs between 20 and 25.
-		float time = Mathf.Sin((Time.timeSinceLevelLoad + 2 * shift) * Mathf.PI * speed)/2 + 0.5f;
+		// pulse oscillates in 0..1; with the defaults the scale runs between 20 and 25.
+		float pulse = Mathf.Sin((Time.timeSinceLevelLoad + 2 * shift) * Mathf.PI * speed)/2 + 0.5f;
 		float difference = endScale - startScale;
-		transform.localScale = Vector3.one * (startScale + difference * time);
+		transform.localScale = Vector3.one * (startScale + difference * pulse);
 	}
 }

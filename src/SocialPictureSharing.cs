@@ -156,10 +156,10 @@ public class SocialPictureSharing:MonoBehaviour {
         var sb = new StringBuilder ("Post Results\n");
 
         var dict = result as Dictionary<string,object>;
-        foreach (var kv in dict.Keys) {
-            sb.Append (kv);
+        foreach (var key in dict.Keys) {
+            sb.Append (key);
             sb.Append (" : ");
-            sb.Append (dict [kv]);
+            sb.Append (dict [key]);
             sb.AppendLine ();
         }
         EtceteraAndroid.showWebView ("https://facebook.com/" + dict ["id"]);

@@ -30,7 +30,7 @@ public class UnlockPopup : MonoBehaviour
 	/// unlockable's maxCount.
 	/// </summary>
 	int knownAnswers = 0;
-	int knownUnlocks = 0;
+	int knownViews = 0;
 	
 	public bool isShowing = false;
 	
@@ -45,7 +45,7 @@ public class UnlockPopup : MonoBehaviour
 		// Seeding from PlayerPrefs stops thresholds reached in earlier sessions from popping up
 		// again at startup.
 		knownAnswers = PlayerPrefs.GetInt("QNACorrect");
-		knownUnlocks = PlayerPrefs.GetInt("ObjectsViewed");
+		knownViews = PlayerPrefs.GetInt("ObjectsViewed");
 	}
 	
 	// Update is called once per frame
@@ -53,9 +53,9 @@ public class UnlockPopup : MonoBehaviour
 	{
 		// Polled every frame because the counters are written elsewhere. The equality test means
 		// each threshold fires once as the count passes it.
-		if (knownUnlocks != PlayerPrefs.GetInt("ObjectsViewed") )
+		if (knownViews != PlayerPrefs.GetInt("ObjectsViewed") )
 		{
-			knownUnlocks = PlayerPrefs.GetInt("ObjectsViewed");
+			knownViews = PlayerPrefs.GetInt("ObjectsViewed");
 			CheckUnlockViews();
 		}
 		if (knownAnswers != PlayerPrefs.GetInt("QNACorrect") )
@@ -91,19 +91,19 @@ public class UnlockPopup : MonoBehaviour
 	void CheckUnlockViews()
 	{
 		// Checked in order, so if two unlockables share a maxCount only the first is announced.
-		if (knownUnlocks == Unlock_Scalar.maxCount )
+		if (knownViews == Unlock_Scalar.maxCount )
 		{
 			icon.mainTexture = Unlock_Scalar_Texture;
 			iconLabel.text = "PLANET SCALING";
 			descLabel.text = "Tap the 'EXTRA' menu while in Explore mode to learn More";
 		}
-		else if (knownUnlocks == Unlock_Cosmo.maxCount )
+		else if (knownViews == Unlock_Cosmo.maxCount )
 		{
 			icon.mainTexture = Unlock_Cosmo_Texture;
 			iconLabel.text = "COSMONAUT";
 			descLabel.text = "Tap the 'EXTRA' menu while in Explore mode to learn More";
 		}
-		else if (knownUnlocks == Unlock_Rocket.maxCount )
+		else if (knownViews == Unlock_Rocket.maxCount )
 		{
 			icon.mainTexture = Unlock_Rocket_Texture;
 			iconLabel.text = "ROCKET SHIP";

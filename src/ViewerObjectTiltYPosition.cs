@@ -14,8 +14,8 @@ public class ViewerObjectTiltYPosition : MonoBehaviour {
         Vector3 newLocalPos = transform.localPosition;
         // The tilt from world up, modulo 90, sets the height: 60 degrees gives the full offset and
         // 30 gives half.
-        float offsetAmount = Vector3.Angle (Vector3.up, transform.up) % 90f;
-        newLocalPos.y = offset * Mathf.Abs (offsetAmount) / 60f;
+        float tiltAngle = Vector3.Angle (Vector3.up, transform.up) % 90f;
+        newLocalPos.y = offset * Mathf.Abs (tiltAngle) / 60f;
         // Below local x scale 1.1 the height is inverted and offset1 added; otherwise offset2 is
         // added.
         if (transform.localScale.x < 1.1f) {
