@@ -417,7 +417,7 @@ public class CaveMainController : MonoBehaviour
 		}
 		else
 		{
-			loadedObject = Instantiate(Resources.Load(nodeData.mModelViewerPrefabName, typeof(GameObject))as GameObject) as GameObject;
+			loadedObject = Instantiate(Resources.Load(nodeData.mModelViewerPrefabName, typeof(GameObject))) as GameObject;
 			if(!fingerAnimationShown){
 				modelFingerAnimation.SetActive(true);
 			}
@@ -448,8 +448,7 @@ public class CaveMainController : MonoBehaviour
 		
 		// Layer 10 is applied after parenting so the new content is included.
 		ViewedObjectModelPivot.gameObject.SetLayerRecursively(10);
-		AudioClip audioClip = Resources.Load(nodeData.nameAudio, typeof(AudioClip)) as AudioClip;
-		nameAudioSource.clip = audioClip;
+		nameAudioSource.clip = Resources.Load(nodeData.nameAudio, typeof(AudioClip)) as AudioClip;
 		nameAudioSource.Play();
 		audioClipFF = Resources.Load(nodeData.funFactAudio, typeof(AudioClip)) as AudioClip;
 		// Runs after the old content is destroyed and new clips assigned, so only the previous
@@ -507,7 +506,7 @@ public class CaveMainController : MonoBehaviour
 		// fullscreen is restored.
 		GameObject loadedObject = ViewedObjectModelPivot.GetChild(0).gameObject;
 		loadedObject.transform.parent = null;
-		GameObject.Destroy(loadedObject.gameObject);
+		GameObject.Destroy(loadedObject);
 		
 		ViewedObjectModelPivot.localRotation = Quaternion.identity;
 		
@@ -522,7 +521,7 @@ public class CaveMainController : MonoBehaviour
 		}
 		else
 		{
-			loadedObject = Instantiate(Resources.Load(activeNodeData.mModelViewerPrefabName, typeof(GameObject))as GameObject) as GameObject;
+			loadedObject = Instantiate(Resources.Load(activeNodeData.mModelViewerPrefabName, typeof(GameObject))) as GameObject;
 			if(!fingerAnimationShown){
 				modelFingerAnimation.SetActive(true);
 			}

@@ -19,8 +19,7 @@ public class ClockLabel : MonoBehaviour {
 		else if(hour==0){
 			hour=12;
 		}
-		string timeStr = ""+hour+":"+System.DateTime.Now.Minute;
-		myLabel.text = timeStr;
+		myLabel.text = ""+hour+":"+System.DateTime.Now.Minute;
 	}
 	
 	void Update () {

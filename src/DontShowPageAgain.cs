@@ -16,7 +16,7 @@ public class DontShowPageAgain : MonoBehaviour {
     IEnumerator EnableCoroutine () {
         yield return new WaitForSeconds (0.01f);
         // The key is the checkbox's GameObject name, so renaming it resets the saved choice.
-        var shouldIShow = (PlayerPrefs.GetInt (dontShowCheckbox.name, 0) == 0) ? true : false;
+        var shouldIShow = PlayerPrefs.GetInt (dontShowCheckbox.name, 0) == 0;
         dontShowCheckbox.isChecked = !shouldIShow;
         if (!shouldIShow) {
             showThisInstead.SetActive (true);

@@ -176,7 +176,7 @@ public class GameController : MonoBehaviour
 		// A nonzero StartDigitalMode preference selects the on-screen map. Otherwise the
 		// camera-tracked map is used. The objects for the unused mode are destroyed, and unused
 		// assets are unloaded afterwards to free memory.
-		digitalModeActive = PlayerPrefs.GetInt("StartDigitalMode", 0) == 0 ? false : true;
+		digitalModeActive = PlayerPrefs.GetInt("StartDigitalMode", 0) != 0;
 		if(digitalModeActive)
 		{
 			//Clean up for digital mode
@@ -630,8 +630,8 @@ public class GameController : MonoBehaviour
 		int gameNumber = PlayerPrefs.GetInt("GameMission", 0);
 		
 		//Start up background music
-		bgMusicSource.audio.clip = Resources.Load(musicNames[gameNumber], typeof(AudioClip)) as AudioClip;
-		bgMusicSource.audio.Play();
+		bgMusicSource.clip = Resources.Load(musicNames[gameNumber], typeof(AudioClip)) as AudioClip;
+		bgMusicSource.Play();
 		
 		//Set Monologue Text name
 		openingMonologueText.text = monologueText[gameNumber];
@@ -764,11 +764,7 @@ public class GameController : MonoBehaviour
 	/// </summary>
 	public void SetNode(Node node)
 	{
-		NodeData nodeData = node.mNodeData;
-		
-		AudioClip correctAudio = Resources.Load(nodeData.questionAudio, typeof(AudioClip)) as AudioClip;
-		
-		audio.clip = correctAudio;
+		audio.clip = Resources.Load(node.mNodeData.questionAudio, typeof(AudioClip)) as AudioClip;
 		
 		Resources.UnloadUnusedAssets();
 	}

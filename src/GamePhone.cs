@@ -176,7 +176,7 @@ public class GamePhone : MonoBehaviour
 
 		// Add throws on a duplicate key; each mail is a fresh instance, so the keys stay unique.
 		gameNodes.Add(newMail, _node);
-		mailHolder.gameObject.GetComponent<UIGrid> ().repositionNow = true;
+		mailHolder.GetComponent<UIGrid> ().repositionNow = true;
 
 		phoneButton.animation.Play();
 		phoneButton2.animation.Play ();

@@ -685,13 +685,8 @@ public class LevelSelectScene : MonoBehaviour {
 
         pageType = _pageType;
         flippingPages = false;
-        bool tocBtn = false;
         // The table-of-contents button shows only beyond the table of contents itself.
-        if (_pageType != JournalState.Cover && _pageType != JournalState.FirstPage && _pageType != JournalState.TableOfContents)
-        {
-            tocBtn = true;
-        }
-        tableOfContentsButton.SetActive(tocBtn);
+        tableOfContentsButton.SetActive(_pageType != JournalState.Cover && _pageType != JournalState.FirstPage && _pageType != JournalState.TableOfContents);
     }
 
     private void BackToMenu()
@@ -800,7 +795,7 @@ public class LevelSelectScene : MonoBehaviour {
         }
         Vector3 delta = new Vector3(-_delta.x, 0f, -_delta.y);
         // Motion shrinks with zoom: at a field of view of 30 it is half the speed it is at 60.
-        delta *= Time.deltaTime * (sceneCam.camera.fieldOfView / 60f) * 0.1f;
+        delta *= Time.deltaTime * (sceneCam.fieldOfView / 60f) * 0.1f;
         sceneCam.transform.position += delta;
 
         // Keeps the camera within x -0.15..1 and z -1..0.2.
@@ -856,14 +851,14 @@ public class LevelSelectScene : MonoBehaviour {
         }
 
         // The field of view is clamped to 30..60 degrees; a positive pinch delta zooms in.
-        sceneCam.camera.fieldOfView += -_delta * Time.deltaTime;
-        if (sceneCam.camera.fieldOfView > 60f)
+        sceneCam.fieldOfView += -_delta * Time.deltaTime;
+        if (sceneCam.fieldOfView > 60f)
         {
-            sceneCam.camera.fieldOfView = 60f;
+            sceneCam.fieldOfView = 60f;
         }
-        if (sceneCam.camera.fieldOfView < 30f)
+        if (sceneCam.fieldOfView < 30f)
         {
-            sceneCam.camera.fieldOfView = 30f;
+            sceneCam.fieldOfView = 30f;
         }
     }
 

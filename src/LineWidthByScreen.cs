@@ -7,6 +7,6 @@ public class LineWidthByScreen : MonoBehaviour {
     {
         // Sets the label's wrap width to the screen width minus offset pixels each time it is
         // enabled.
-        this.GetComponent<UILabel>().lineWidth = (int)((float)Screen.width - (float)offset);
+        this.GetComponent<UILabel>().lineWidth = Screen.width - offset;
     }
 }

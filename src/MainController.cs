@@ -663,13 +663,12 @@ public class MainController : MonoBehaviour {
 		// Divides by the tracker's x scale so the world offset recorded at start becomes a local
 		// offset under the scaled tracker. This assumes uniform scale.
 		Vector3 localNodePosition = (nodesStartPosition - chosenTrackerStartingPosition) / chosenTracker.transform.localScale.x;
-		Quaternion localNodeRotation = Quaternion.identity;
 		
 		Vector3 currentNodePosition = Nodes.transform.position;
 		Quaternion currentNodeRotation = Nodes.transform.rotation;
 
 		Nodes.transform.localPosition = localNodePosition;
-		Nodes.transform.localRotation = localNodeRotation;
+		Nodes.transform.localRotation = Quaternion.identity;
 		
 		Nodes.transform.parent = parentTransform;
 		
@@ -1420,7 +1419,7 @@ public class MainController : MonoBehaviour {
 		while( ViewedObjectModelPivot.childCount != 0 ) {
 			go_child = ViewedObjectModelPivot.GetChild(0).gameObject;
 			go_child.transform.parent = null;
-			Destroy(go_child.gameObject);
+			Destroy(go_child);
 		}
 		
 		ViewedObjectModelPivot.rotation = ( node.mNodeData.isVideo ? Quaternion.identity : Quaternion.Euler(330, 0, 0) );
@@ -1435,7 +1434,7 @@ public class MainController : MonoBehaviour {
 		}
 		else
 		{
-			go_child = (GameObject)Instantiate((GameObject)Resources.Load(node.mNodeData.mModelViewerPrefabName, typeof(GameObject)));
+			go_child = (GameObject)Instantiate(Resources.Load(node.mNodeData.mModelViewerPrefabName, typeof(GameObject)));
 			if(!fingerAnimationShown)
 				modelFingerAnimation.SetActive(true);
 		}
@@ -1472,8 +1471,7 @@ public class MainController : MonoBehaviour {
 		// Puts the viewer content on layer 10 so that the viewer's own camera draws it.
 		Extensions.SetLayerRecursively( ViewedObjectModelPivot.gameObject, 10);
 		
-		AudioClip audioClipFN = (AudioClip)Resources.Load(nodeData.nameAudio, typeof(AudioClip));
-		nameAudioSource.clip = audioClipFN;
+		nameAudioSource.clip = (AudioClip)Resources.Load(nodeData.nameAudio, typeof(AudioClip));
 		nameAudioSource.Play();
 		
 		audioClipFF = (AudioClip)Resources.Load(nodeData.funFactAudio, typeof(AudioClip));
@@ -1529,7 +1527,7 @@ public class MainController : MonoBehaviour {
 		// is child 0 when fullscreen is restored.
 		GameObject go_child = ViewedObjectModelPivot.GetChild(0).gameObject;
 		go_child.transform.parent = null;
-		Destroy(go_child.gameObject);
+		Destroy(go_child);
 		
 		ViewedObjectModelPivot.localRotation = Quaternion.identity;
 		
@@ -1545,7 +1543,7 @@ public class MainController : MonoBehaviour {
 		}
 		else
 		{
-			go_child = (GameObject)Instantiate((GameObject)Resources.Load(activeNodeData.mModelViewerPrefabName, typeof(GameObject)));
+			go_child = (GameObject)Instantiate(Resources.Load(activeNodeData.mModelViewerPrefabName, typeof(GameObject)));
 			if(!fingerAnimationShown)
 				modelFingerAnimation.SetActive(true);
 			FingerGestures.OnDragMove += SpinViewerPreview;

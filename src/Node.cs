@@ -100,8 +100,7 @@ public class Node : MonoBehaviour {
 			Debug.LogWarning("Invalid Ratio: " + percentage);
 		
 		// Percentage 0 gives MaxScale and 1 gives the original scale.
-		Vector3 endVector = originalScale * (NodeController.MaxScale - percentage * NodeController.MaxScale + percentage);
-		transform.localScale = endVector;
+		transform.localScale = originalScale * (NodeController.MaxScale - percentage * NodeController.MaxScale + percentage);
 	}
 	
 }

@@ -38,9 +38,7 @@ public class PositionByScreen : MonoBehaviour {
 			uiRoot = FindObjectOfType(typeof(UIRoot)) as UIRoot;
 		
 		// Converts screen pixels to NGUI units using the root's active height.
-		float newScaleFactor = (uiRoot.activeHeight * 1.0f) / Screen.height;
-
-		scaleFactor = newScaleFactor;
+		scaleFactor = (uiRoot.activeHeight * 1.0f) / Screen.height;
 		
 		// Repositions when either axis is off, but only axes with set flags are written.
 		if(transform.localPosition.x != Screen.width * positionByX * scaleFactor + offsetX) {

@@ -14,7 +14,7 @@ public class RandomDirectionRotation : MonoBehaviour {
 	void RandomizeRotation() {
 		cachedTime = Time.time;
 		// Target is a whole angle from 0 to 358 degrees.
-		newRotation = (int) Random.Range(0,359);
+		newRotation = Random.Range(0,359);
 	}
 	
 	void Update () {

@@ -37,8 +37,7 @@ public class ResizeByScreen : MonoBehaviour {
 
         // Example: activeHeight 720 on a 1440-high screen gives 0.5, so 1080 pixels wide becomes
         // 540 units.
-        float newScaleFactor = (float)uiRoot.activeHeight / (float)Screen.height;
-        scaleFactor = newScaleFactor;
+        scaleFactor = (float)uiRoot.activeHeight / (float)Screen.height;
         if (scaleWidth) {
             // Only one axis is checked per frame; ResizeMe recomputes both, so returning early is
             // enough.

@@ -29,9 +29,8 @@ public class ScaleTextToLineWidth : MonoBehaviour {
     /// </summary>
     void ResizeText () {
         Vector3 newScale = transform.localScale;
-        float scaleToSet = minScale;
         // Lerp clamps its t to 0..1, so the later clamps only guard reversed min/max settings.
-        scaleToSet = Mathf.Lerp (minScale, maxScale, ((myLabel.text.Length - minScaleChars) / (maxScaleChars - minScaleChars)));
+        float scaleToSet = Mathf.Lerp (minScale, maxScale, ((myLabel.text.Length - minScaleChars) / (maxScaleChars - minScaleChars)));
         if (scaleToSet > maxScale) {
             scaleToSet = maxScale;
         }

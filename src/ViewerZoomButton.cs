@@ -15,22 +15,20 @@ public class ViewerZoomButton : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		bool visible;
-		
 		// Collider state doubles as the visibility flag, so label, sprite and collider switch only
 		// when fullscreen changes.
 		if ( collider.enabled )
 		{
 			if (MainController.instance.isFullscreen)
 			{
-				visible = mLabel.enabled = mSprite.enabled = collider.enabled = false;
+				mLabel.enabled = mSprite.enabled = collider.enabled = false;
 			}
 		}
 		else
 		{
 			if (!MainController.instance.isFullscreen)
 			{
-				visible = mLabel.enabled = mSprite.enabled = collider.enabled = true;
+				mLabel.enabled = mSprite.enabled = collider.enabled = true;
 			}
 		}
 	}
