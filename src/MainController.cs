@@ -643,7 +643,7 @@ public class MainController : MonoBehaviour {
 	{
 		RaycastHit hit;
 		Ray ray = new Ray(ARCamera.transform.position, ARCamera.transform.forward);
-		// A layer mask of -10 is all bits except 1 and 3.
+		// A layer mask of -10 is all bits except 0 and 3.
 		if(Physics.Raycast(ray, out hit, Mathf.Infinity, -10))
 		{
 			mPointerPosition = hit.point;

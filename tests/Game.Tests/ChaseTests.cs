@@ -1,4 +1,4 @@
-// The seek-and-find game (scene GameMode) played from the player, one job of its issue a test.
+// The seek-and-find game (scene GameMode) played from the player, one job a test.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;

@@ -1,5 +1,5 @@
-// Extras, unlockables, the rocket and the other scene behaviours (issue 11), played from the
-// player; and the three slips mended before it.
+// Extras, unlockables, the rocket and the other scene behaviours, played from the player; and
+// the helpers that they rest on.
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
